@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TerrainSound : MonoBehaviour
+{
+    public virtual void OnCollisionEnter(Collision collision)
+    {
+        if (((UnityEngine.Object)collision.gameObject).name.IndexOf("Wheel") != -1)
+        {
+            ((Component)this).audio.pitch = UnityEngine.Random.Range(0.7f, 0.85f);
+            ((Component)this).audio.PlayOneShot(terrainSound, GUISettingss.volumeFX);
+        }
+    }
+    public AudioClip terrainSound;
+
+    public TerrainSound()
+    {
+    }
+}
