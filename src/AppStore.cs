@@ -11,5 +11,6 @@ public enum AppStore
     Amazon = 4,
     Samsung = 5,
     TresDm = 6,
-    Unlocked = 7
+    Unlocked = 7,
+    Steam = 8
 }

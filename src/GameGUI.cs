@@ -716,7 +716,7 @@ public class GameGUI : MonoBehaviour
 				strTimes = RuntimeServices.op_Addition(strTimes, GUISettingss.trackTimeList[i]);
 				if (i < (GUISettingss.trackTimeList.length - 1))
 				{
-					strTimes = RuntimeServices.op_Addition(strTimes, "�");
+					strTimes = RuntimeServices.op_Addition(strTimes, "　");
 				}
 			}
 			PlayerPrefs.SetString("TrackTimes", strTimes);

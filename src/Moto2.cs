@@ -563,6 +563,8 @@ public class Moto2 : MonoBehaviour {
 
 		if (myRigidbody.isKinematic)
 			myRigidbody.isKinematic = false;
+		if (myTransform.position.x >= endGoal.position.x)
+			GUISettingss.isEndReached = true;
 
 		brake = 0;
 		motorInput = 0;

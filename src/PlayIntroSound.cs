@@ -95,7 +95,7 @@ public class PlayIntroSound : MonoBehaviour
 		GUISettingss.bike = PlayerPrefs.GetInt("Bike", 0);
 		GUISettingss.riderStyle = PlayerPrefs.GetInt("RiderStyle", 0);
 		GUISettingss.bikeStyle = PlayerPrefs.GetInt("BikeStyle", 0);
-		GUISettingss.trackTimeList = new Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split("　"[0]));
+		GUISettingss.trackTimeList = new UnityScript.Lang.Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split("　"[0]));
 		GUISettingss.ratedTracks = PlayerPrefs.GetString("RatedTracks", string.Empty).Split("\n"[0]);
 		GUISettingss.analogControl = PlayerPrefs.GetInt("AnalogControl", 0) == 1;
 		GUISettingss.fasterRender = PlayerPrefs.GetInt("FasterRender", 0) == 1;

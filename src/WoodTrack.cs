@@ -261,7 +261,7 @@ public class WoodTrack : MonoBehaviour
     }
     public virtual void MergeMeshes()
     {
-        UnityEngine.Component[] filters = ((Component)supports.gameObject).GetComponentsInChildren(typeof(MeshFilter));
+        UnityEngine.Component[] filters = (supports.gameObject).GetComponentsInChildren(typeof(MeshFilter));
         UnityScript.Lang.Array combine = new UnityScript.Lang.Array();
         int i = 0;
         while (i < ((System.Array)filters).Length)
