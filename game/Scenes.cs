@@ -25,7 +25,7 @@ public static partial class Scenes
 	static void Intro()
 	{
 		RenderSettings.skybox = null;
-		Camera(0, 0, -10);
+		MainCamera(0, 0, -10);
 		GameObject intro = Obj("Intro");
 		intro.AddComponent<AudioSource>().clip = Clip("IntroSound", 1f);
 		PlayIntroSound sound = intro.AddComponent<PlayIntroSound>();
@@ -39,7 +39,7 @@ public static partial class Scenes
 	static void About()
 	{
 		RenderSettings.skybox = null;
-		Camera(0, 0, -10);
+		MainCamera(0, 0, -10);
 		GameObject about = Obj("About");
 		GUIAbout3DM screen = about.AddComponent<GUIAbout3DM>();
 		screen.CustomText = Style("CustomText");
@@ -48,13 +48,13 @@ public static partial class Scenes
 		screen.skinrest = Skin("skinrest");
 		screen.skinGrey = Skin("skinGrey");
 		about.AddComponent<GUINavegation>();
-		Downloader();
+		FromIntro();
 	}
 
 	static void Settings()
 	{
 		RenderSettings.skybox = null;
-		Camera(0, 0, -10);
+		MainCamera(0, 0, -10);
 		GameObject settings = Obj("Settings");
 		GUISettingss menu = settings.AddComponent<GUISettingss>();
 		menu.skintop = Skin("skintop");
@@ -110,13 +110,22 @@ public static partial class Scenes
 			Vis("Glass", body, 20, 40, 0);
 			show.bikes[i] = body;
 		}
-		Downloader();
+		FromIntro();
 	}
 
-	// One TrackDownloader lives from Intro on (it keeps itself with DontDestroyOnLoad); a scene loaded first makes it.
+	// One TrackDownloader lives from Intro on (it keeps itself with DontDestroyOnLoad).
 	static void Downloader()
 	{
 		if (TrackDownloader.GetInstance() == null) Obj("TrackDownloader").AddComponent<TrackDownloader>();
+	}
+
+	// What Intro leaves for the later scenes, made by a later scene loaded first (tests, tries) where still unset:
+	// the TrackDownloader, the track lists and the completed-track times.
+	static void FromIntro()
+	{
+		Downloader();
+		if (GUISettingss.trackList == null) TrackRepository.Instance.LoadLocalLists();
+		if (GUISettingss.trackTimeList == null) GUISettingss.trackTimeList = new UnityScript.Lang.Array();
 	}
 
 	// ---- shapes
@@ -153,7 +162,7 @@ public static partial class Scenes
 		return go;
 	}
 
-	static Camera Camera(float x, float y, float z)
+	static Camera MainCamera(float x, float y, float z)
 	{
 		GameObject go = Obj("Main Camera", null, x, y, z);
 		go.tag = "MainCamera";

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 // The other half of GUIAbout3DM: its screen (messages, the confirmation dialog, the number and PIN fields, the buttons).
 public partial class GUIAbout3DM : MonoBehaviour
@@ -12,7 +11,7 @@ public partial class GUIAbout3DM : MonoBehaviour
 		GUI.skin = skinrest;
 		int x = maxwidth / 2;
 		if (blackBox) GUI.DrawTexture(new Rect(x - 320, 80, 640, maxheight - 120), blackBox);
-		GUI.Label(new Rect(x - 300, 100, 600, 240), LanguageManager.GetText(messageString));
+		GUI.Label(new Rect(x - 300, 100, 600, 240), LanguageManager.GetText(messageString == string.Empty ? PlayIntroSound.messageString : messageString));
 		if (showConfirmation) {
 			GUI.Label(new Rect(x - 300, 350, 140, 40), LanguageManager.GetText("Phone number"));
 			myNumber = GUI.TextField(new Rect(x - 150, 350, 300, 40), myNumber);

@@ -53,7 +53,7 @@ public class LanguageManager : MonoBehaviour
 	public static IEnumerator LoadLanguage(int languageIndex)
 	{
 		Load(languageIndex);
-		yield return null;
+		yield break;
 	}
 
 	private static void Load(int languageIndex)

@@ -12,7 +12,7 @@ using uScript;
 [Serializable]
 public class PlayIntroSound : MonoBehaviour
 {
-	private string messageString = string.Empty;
+	public static string messageString = string.Empty;
 
 	[NonSerialized]
 	public static bool allchecks = false;

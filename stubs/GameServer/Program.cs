@@ -169,7 +169,7 @@ public class GameServer
 	}
 }
 
-public static class Program
+static class Program
 {
 	public static int Main(string[] args)
 	{

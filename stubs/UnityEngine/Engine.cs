@@ -105,7 +105,21 @@ namespace UnityEngine
 		static void Broadcast(string name)
 		{
 			foreach (MonoBehaviour b in Behaviours())
-				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, name, null);
+				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy && !DestroyDue(b.gameObject)) Call(b, name, null);
+		}
+
+		// An object whose Destroy is due this frame gets no further messages before it goes.
+		static bool DestroyDue(GameObject go)
+		{
+			foreach (KeyValuePair<Object, float> d in destroys)
+				if (d.Value <= Time.time && d.Key is GameObject && IsUnder(go.transform, ((GameObject)d.Key).transform)) return true;
+			return false;
+		}
+
+		static bool IsUnder(Transform t, Transform root)
+		{
+			for (; t != null; t = t.parentT) if (t == root) return true;
+			return false;
 		}
 
 		// ---- Awake / Start

@@ -27,6 +27,7 @@ namespace UnityEngine
 				catch (IndexOutOfRangeException) { output.WriteLine("bad arguments: " + line); }
 				output.Flush();
 			}
+			PlayerPrefs.Save(); // as Unity does when the player quits
 			return 0;
 		}
 
