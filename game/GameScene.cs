@@ -246,7 +246,7 @@ public static partial class Scenes
 			{
 				GameObject plank = Vis("Plank", null, 0, 0, 0);
 				plank.layer = 11;
-				plank.AddComponent<BoxCollider>().size = new Vector3(52, 5, 100);
+				plank.AddComponent<BoxCollider>().size = new Vector3(52, 5, 40); // the deck, behind the ends' selection boxes
 				return plank;
 			});
 			builder.enabled = false;
@@ -271,7 +271,7 @@ public static partial class Scenes
 		GameObject root = Obj(name);
 		root.layer = 8;
 		root.tag = "TrackObject";
-		root.AddComponent<BoxCollider>().size = size;
+		root.AddComponent<BoxCollider>().size = size * 1.2f; // the selection box, around the body
 		Vis("CubeSelect", root, 0, 0, 0).GetComponent<Renderer>().sharedMaterial.color = new Color(0.3f, 0.6f, 1f, 0f);
 		GameObject column = Vis("Column1", Vis("Anchor", root, 0, -size.y * 0.5f, 0), 0, 0, 0);
 		Vis("Column", column, 0, 0, 0);

@@ -103,6 +103,7 @@ namespace UnityEngine
 				Input.SetMousePosition(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
 				Engine.Frame();
 			}
+			Engine.Frame(); // the pointer rests a moment at the end before the button is let go
 			if (under != null)
 			{
 				Rect r = under.Rect;
