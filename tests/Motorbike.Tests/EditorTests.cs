@@ -71,7 +71,7 @@ public class EditorTests : GameTest
 		GUISettingss.lineEnded = false;
 		Run("frames 1");
 		// too high, too steep, past the last point allowed before EndPoint
-		Mouse(null, new Vector2(-1000, 200), new Vector2(-400, 1300), new Vector2(-980, 600), new Vector2(-600, 300), new Vector2(1500, 800));
+		Mouse(null, new Vector2(-1000, 200), new Vector2(-400, 1300), new Vector2(-900, 1000), new Vector2(-600, 300), new Vector2(1500, 800));
 		Assert.Equal(plain, GUISettingss.currentTrackPoints);
 	}
 
