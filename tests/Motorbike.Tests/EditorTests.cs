@@ -125,7 +125,7 @@ public class EditorTests : GameTest
 		control.AddRotation(15);
 		Run(Drag(barrel.position, -1300, 600));
 		Assert.Equal(315f, barrel.eulerAngles.z, 2);
-		control.AddRotation(-15);
+		control.AddRotation(-12); // 327: 12 past 315 rounds up
 		Run(Drag(barrel.position, -1300, 500));
 		Assert.Equal(337.5f, barrel.eulerAngles.z, 2);
 
