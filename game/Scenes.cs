@@ -77,6 +77,9 @@ public static partial class Scenes
 		menu.noImage = Tex("noImage", 200, 150);
 		menu.loadingImage = Tex("loadingImage", 200, 150);
 		menu.checkedImage = Tex("checkedImage", 20, 20);
+		Color[] tick = new Color[400];
+		for (int i = 0; i < tick.Length; i++) tick[i] = Color.green;
+		menu.checkedImage.SetPixels(tick); // the tick stamped on completed tracks, green so that it shows
 		menu.stars = Texs("star", 5, 32, 32);
 		menu.emptystar = Tex("emptystar", 32, 32);
 		menu.halfstar = Tex("halfstar", 32, 32);

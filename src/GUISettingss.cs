@@ -335,7 +335,7 @@ public class GUISettingss : MonoBehaviour
 		}
 		this.prevTrackSliderPos = this.trackSliderPos;
 		if (Input.GetKeyDown("r")) {
-			if (Track.ONLINE_TYPE != 0) {
+			if (trackType == Track.ONLINE_TYPE) {
 				this.StartCoroutine_Auto(this.RedownloadTrack());
 			}
 		}
@@ -1039,7 +1039,7 @@ public class GUISettingss : MonoBehaviour
 						}
 					}
 					else {
-						GUISettingss.listIndex = 0;
+						GUISettingss.listIndex = 0; this.isButtonPressed = false;
 					}
 				}
 			}
@@ -1071,7 +1071,7 @@ public class GUISettingss : MonoBehaviour
 							}
 						}
 						this.trackSliderPos = (float)GUISettingss.listIndex;
-						this.prevTrackSliderPos = this.trackSliderPos;
+						this.prevTrackSliderPos = this.trackSliderPos; this.isButtonPressed = false;
 					}
 				}
 			}

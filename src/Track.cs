@@ -174,7 +174,7 @@ public class Track
 		author = fileAuthor;
 		terrainIndex = terrain;
 		bestTime = best;
-		imageData = image;
+		imageData = image.Length > 0 ? image : new Texture2D(200, 150).EncodeToPNG(); // a blank thumbnail when the track has none
 		trackLine = points.ToArray();
 		obstacles = obs.ToArray();
 		return true;

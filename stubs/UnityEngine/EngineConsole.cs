@@ -94,22 +94,28 @@ namespace UnityEngine
 			GUIControl under = null;
 			foreach (GUIControl c in GUI.Controls)
 				if (c.Rect.Contains(new Vector2(x1, y1))) { under = c; break; }
+			// a slider follows the mouse from the press on (Unity's hot control); the mouse rests a frame before it is let go
+			bool slider = under != null && under.Kind.EndsWith("Slider");
 			const int steps = 5;
 			Input.SetMousePosition(x1, y1);
 			Input.QueueMouseButton(0, true);
+			if (slider) ClickIn(under.Rect, x1, y1);
 			Engine.Frame();
 			for (int i = 1; i <= steps; i++)
 			{
 				Input.SetMousePosition(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+				if (slider) ClickIn(under.Rect, x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
 				Engine.Frame();
 			}
-			if (under != null)
-			{
-				Rect r = under.Rect;
-				GUI.QueueClick(Math.Clamp(x2, r.x, r.x + r.width - 0.01f), Math.Clamp(y2, r.y, r.y + r.height - 0.01f));
-			}
+			if (slider) Engine.Frame();
+			else if (under != null) ClickIn(under.Rect, x2, y2);
 			Input.QueueMouseButton(0, false);
 			Engine.Frame();
+		}
+
+		static void ClickIn(Rect r, float x, float y)
+		{
+			GUI.QueueClick(Math.Clamp(x, r.x, r.x + r.width - 0.01f), Math.Clamp(y, r.y, r.y + r.height - 0.01f));
 		}
 
 		static string N(float v) { return v.ToString("0.##", Inv); }

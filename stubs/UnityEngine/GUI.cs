@@ -198,12 +198,14 @@ namespace UnityEngine
 			return selected;
 		}
 
+		const float Thumb = 10f; // the slider thumb's width: the ends are reached half a thumb before the edges, as in Unity
+
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
 			Rect s = ToScreen(position);
 			GUIControl c = Record("HorizontalSlider", "", s, null);
 			Vector2? p = click;
-			if (Hit(s)) value = leftValue + Mathf.Clamp01((p.Value.x - s.x) / s.width) * (rightValue - leftValue);
+			if (Hit(s)) value = leftValue + Mathf.Clamp01((p.Value.x - s.x - Thumb / 2) / (s.width - Thumb)) * (rightValue - leftValue);
 			c.Value = F(value);
 			return value;
 		}
@@ -213,7 +215,7 @@ namespace UnityEngine
 			Rect s = ToScreen(position);
 			GUIControl c = Record("VerticalSlider", "", s, null);
 			Vector2? p = click;
-			if (Hit(s)) value = topValue + Mathf.Clamp01((p.Value.y - s.y) / s.height) * (bottomValue - topValue);
+			if (Hit(s)) value = topValue + Mathf.Clamp01((p.Value.y - s.y - Thumb / 2) / (s.height - Thumb)) * (bottomValue - topValue);
 			c.Value = F(value);
 			return value;
 		}
