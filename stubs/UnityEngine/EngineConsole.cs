@@ -57,9 +57,9 @@ namespace UnityEngine
 					float x = F(a[0]), y = F(a[1]);
 					Input.SetMousePosition(x, y);
 					Input.QueueMouseButton(0, true);
-					GUI.QueueClick(x, y);
 					Engine.Frame();
 					Input.QueueMouseButton(0, false);
+					GUI.QueueClick(x, y); // as in Unity, a button acts when the mouse is let go
 					Engine.Frame();
 					return true;
 				case "drag": Drag(F(a[0]), F(a[1]), F(a[2]), F(a[3])); return true;
