@@ -57,9 +57,9 @@ namespace UnityEngine
 					float x = F(a[0]), y = F(a[1]);
 					Input.SetMousePosition(x, y);
 					Input.QueueMouseButton(0, true);
-					GUI.QueueClick(x, y);
 					Engine.Frame();
 					Input.QueueMouseButton(0, false);
+					GUI.QueueClick(x, y); // as in Unity, a button acts when the mouse is let go
 					Engine.Frame();
 					return true;
 				case "drag": Drag(F(a[0]), F(a[1]), F(a[2]), F(a[3])); return true;
@@ -94,23 +94,28 @@ namespace UnityEngine
 			GUIControl under = null;
 			foreach (GUIControl c in GUI.Controls)
 				if (c.Rect.Contains(new Vector2(x1, y1))) { under = c; break; }
+			// a slider follows the mouse from the press on (Unity's hot control); the mouse rests a frame before it is let go
+			bool slider = under != null && under.Kind.EndsWith("Slider");
 			const int steps = 5;
 			Input.SetMousePosition(x1, y1);
 			Input.QueueMouseButton(0, true);
+			if (slider) ClickIn(under.Rect, x1, y1);
 			Engine.Frame();
 			for (int i = 1; i <= steps; i++)
 			{
 				Input.SetMousePosition(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+				if (slider) ClickIn(under.Rect, x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
 				Engine.Frame();
 			}
 			Engine.Frame(); // the pointer rests a moment at the end before the button is let go
-			if (under != null)
-			{
-				Rect r = under.Rect;
-				GUI.QueueClick(Math.Clamp(x2, r.x, r.x + r.width - 0.01f), Math.Clamp(y2, r.y, r.y + r.height - 0.01f));
-			}
+			if (under != null && !slider) ClickIn(under.Rect, x2, y2);
 			Input.QueueMouseButton(0, false);
 			Engine.Frame();
+		}
+
+		static void ClickIn(Rect r, float x, float y)
+		{
+			GUI.QueueClick(Math.Clamp(x, r.x, r.x + r.width - 0.01f), Math.Clamp(y, r.y, r.y + r.height - 0.01f));
 		}
 
 		static string N(float v) { return v.ToString("0.##", Inv); }
