@@ -65,11 +65,11 @@ public class GameTests : GameTest
 		Assert.NotNull(GameObject.Find("StaticObjects/Checkpoint-9"));
 
 		// online: from the server the first time (then kept), from the kept copy when the server is away
-		Play(Track.ONLINE_TYPE, "Hill Climb");
+		Play(Track.ONLINE_TYPE, "B - Hill Climb");
 		Assert.Equal(30, GUISettingss.currentTrackPoints.Length);
-		Assert.True(File.Exists(Path.Combine(Track.GetDirectoryPath(Track.ONLINE_TYPE), "Hill_Climb.trk")));
+		Assert.True(File.Exists(Path.Combine(Track.GetDirectoryPath(Track.ONLINE_TYPE), "B_-_Hill_Climb.trk")));
 		ServerDown();
-		Play(Track.ONLINE_TYPE, "Hill Climb");
+		Play(Track.ONLINE_TYPE, "B - Hill Climb");
 		Assert.NotNull(GameObject.Find("DynamicObjects/Explosive-11"));
 
 		// custom: from Tracks/Custom
@@ -103,7 +103,7 @@ public class GameTests : GameTest
 	{
 		Start("frames 120");
 		string[] names = { "MountainChain", "DesertDunes", "MountainPath", "WoodTrack" };
-		string[] tracks = { "01 - Basics Bumps", "02 - Desert Dunes", "03 - Mill Path", "Wood Run" };
+		string[] tracks = { "01 - Basics Bumps", "02 - Desert Dunes", "03 - Mill Path", "A - Wood Run" };
 		for (int t = 0; t < 4; t++)
 		{
 			Play(t < 3 ? Track.ORIGINAL_TYPE : Track.ONLINE_TYPE, tracks[t]);
@@ -280,7 +280,7 @@ public class GameTests : GameTest
 	public void AnOnlineTrackIsRatedOnceWithTheStarsAndShowsTheNewMean()
 	{
 		Start("frames 120");
-		Play(Track.ONLINE_TYPE, "Wood Run");
+		Play(Track.ONLINE_TYPE, "A - Wood Run");
 		Run("wait 6");
 		Finish("1");
 		Assert.NotNull(Control("Rate this Track"));
@@ -289,23 +289,23 @@ public class GameTests : GameTest
 		Run("clickat " + (stars[3].Rect.x + 5) + " " + (stars[3].Rect.y + 5), "frames 2");
 		Assert.NotNull(Control("Track Rating"));
 		Assert.DoesNotContain(GUI.Controls, c => c.Kind == "Button" && c.Text == "");
-		Assert.Contains("Wood Run", GUISettingss.ratedTracks.ToBuiltin(typeof(string)).Cast<string>());
+		Assert.Contains("A - Wood Run", GUISettingss.ratedTracks.ToBuiltin(typeof(string)).Cast<string>());
 		string[] shown = GUI.Controls.Where(c => c.Kind == "Box" && c.Text.EndsWith("star")).Select(c => c.Text).ToArray();
-		Assert.Equal(Stars(float.Parse(Server("GetRating.php?Track=Wood_Run"))), shown);
+		Assert.Equal(Stars(float.Parse(Server("GetRating.php?Track=A_-_Wood_Run"))), shown);
 	}
 
 	[Fact]
 	public void WithTheServerAwayTimesStayLocalAndNoStarsAreOffered()
 	{
 		Start("frames 120");
-		Play(Track.ONLINE_TYPE, "Hill Climb");   // kept for later
+		Play(Track.ONLINE_TYPE, "B - Hill Climb");   // kept for later
 		ServerDown();
-		Play(Track.ONLINE_TYPE, "Hill Climb");
+		Play(Track.ONLINE_TYPE, "B - Hill Climb");
 		Run("wait 6");
 		string shown = Finish("1");
 		Assert.Contains("Label \"Best Time ", shown);
 		Assert.DoesNotContain("Rate this Track", shown);
-		Assert.Contains(PlayerPrefs.GetString("TrackTimes").Split('\u3000'), e => e.StartsWith("Hill Climb|"));
+		Assert.Contains(PlayerPrefs.GetString("TrackTimes").Split('\u3000'), e => e.StartsWith("B - Hill Climb|"));
 		Run("click Restart", "frames 2");
 		WaitForCamera();
 		Run("wait 12");

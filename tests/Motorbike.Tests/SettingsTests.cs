@@ -81,12 +81,12 @@ public class SettingsTests : GameTest
 		ServerUp();
 		StartAt("Settings", "frames 3");
 		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Tracks", "tracks.txt")), File.ReadAllText(Path.Combine(Folder("Online"), "tracks.txt")));
-		Assert.Equal(new[] { "Wood Run", "Hill Climb" }, GUISettingss.onlineTrackList);
+		Assert.Equal(new[] { "A - Wood Run", "B - Hill Climb" }, GUISettingss.onlineTrackList);
 		Engine.Reset();
 		GUISettingss.onlineTrackList = new string[0];
 		ServerDown();
 		StartAt("Settings", "frames 3");
-		Assert.Equal(new[] { "Wood Run", "Hill Climb" }, GUISettingss.onlineTrackList);
+		Assert.Equal(new[] { "A - Wood Run", "B - Hill Climb" }, GUISettingss.onlineTrackList);
 		Assert.True(Control("Online").Enabled);
 	}
 
@@ -94,20 +94,20 @@ public class SettingsTests : GameTest
 	public void OnlineTrackComesFromTheCacheWhenTheAuthorMatchesElseIsDownloadedAndRRefetchesIt()
 	{
 		string online = Folder("Online");
-		File.WriteAllText(Path.Combine(online, "Wood_Run.trk"), Shipped("02_-_Desert_Dunes", "Ana"));
-		File.WriteAllText(Path.Combine(online, "Hill_Climb.trk"), Shipped("02_-_Desert_Dunes", "Zed"));
-		PlayerPrefs.SetString("TrackTimes", "Hill Climb|30");
+		File.WriteAllText(Path.Combine(online, "A_-_Wood_Run.trk"), Shipped("02_-_Desert_Dunes", "Ana"));
+		File.WriteAllText(Path.Combine(online, "B_-_Hill_Climb.trk"), Shipped("02_-_Desert_Dunes", "Zed"));
+		PlayerPrefs.SetString("TrackTimes", "B - Hill Climb|30");
 		StartAt("Settings", "frames 3", OnlineTab, "frames 3");
-		Assert.Equal("Wood Run", GUISettingss.trackName);
+		Assert.Equal("A - Wood Run", GUISettingss.trackName);
 		Assert.NotNull(Control("by: Ana"));
 		Assert.Equal(1, GUISettingss.selectedTerrain); // the cached copy's landscape, not the server's (3)
 		Run(Right, "frames 10");
-		Assert.Equal("Hill Climb", GUISettingss.trackName);
-		Assert.Contains("author=Beto", File.ReadAllText(Path.Combine(online, "Hill_Climb.trk")));
+		Assert.Equal("B - Hill Climb", GUISettingss.trackName);
+		Assert.Contains("author=Beto", File.ReadAllText(Path.Combine(online, "B_-_Hill_Climb.trk")));
 		Assert.Equal(0, GUISettingss.selectedTerrain);
-		File.WriteAllText(Path.Combine(online, "Hill_Climb.trk"), Shipped("02_-_Desert_Dunes", "Beto"));
+		File.WriteAllText(Path.Combine(online, "B_-_Hill_Climb.trk"), Shipped("02_-_Desert_Dunes", "Beto"));
 		Run("press r", "frames 10");
-		Assert.Contains("terrain=0", File.ReadAllText(Path.Combine(online, "Hill_Climb.trk")));
+		Assert.Contains("terrain=0", File.ReadAllText(Path.Combine(online, "B_-_Hill_Climb.trk")));
 		Assert.Equal(0, GUISettingss.trackTimeList.length);
 	}
 
@@ -118,11 +118,11 @@ public class SettingsTests : GameTest
 		own.Start();
 		try {
 			Environment.SetEnvironmentVariable("MOTORBIKE_SERVER", own.Url);
-			new HttpClient().GetStringAsync(own.Url + "/Motorbike/SetRating.php?Track=Hill_Climb&Rating=3.6").Wait();
+			new HttpClient().GetStringAsync(own.Url + "/Motorbike/SetRating.php?Track=B_-_Hill_Climb&Rating=3.6").Wait();
 			StartAt("Settings", "frames 3", OnlineTab, "wait 1.5");
-			Assert.Null(Control("fullstar")); // Wood Run is not rated: no stars
+			Assert.Null(Control("fullstar")); // A - Wood Run is not rated: no stars
 			Run("drag 380 570 720 570", "wait 1.5");
-			Assert.Equal("Hill Climb", GUISettingss.trackName);
+			Assert.Equal("B - Hill Climb", GUISettingss.trackName);
 			string stars = string.Join(" ", GUI.Controls.FindAll(c => c.Text.EndsWith("star")).ConvertAll(c => c.Text));
 			Assert.Equal("fullstar fullstar fullstar halfstar emptystar", stars);
 		}
@@ -188,26 +188,26 @@ public class SettingsTests : GameTest
 	public void TrackFileThatDoesNotParseIsNotPlayedAndABadCacheIsDownloadedAgain()
 	{
 		File.WriteAllText(Path.Combine(Folder("Custom"), "Broken.trk"), "name=Broken\nterrain=x\n");
-		File.WriteAllText(Path.Combine(Folder("Online"), "Wood_Run.trk"), "garbage");
+		File.WriteAllText(Path.Combine(Folder("Online"), "A_-_Wood_Run.trk"), "garbage");
 		StartAt("Settings", "frames 3", CustomTab, "frames 2", Thumbnail, "frames 10");
 		Assert.Equal("Settings", Application.loadedLevelName);
 		Run(OnlineTab, "frames 10");
 		Assert.NotNull(Control("by: Ana"));
-		Assert.Contains("author=Ana", File.ReadAllText(Path.Combine(Folder("Online"), "Wood_Run.trk")));
+		Assert.Contains("author=Ana", File.ReadAllText(Path.Combine(Folder("Online"), "A_-_Wood_Run.trk")));
 	}
 
 	[Fact]
 	public void FailedDownloadFallsBackToTheFirstOriginalAtTheTopElseShowsNoImage()
 	{
-		File.WriteAllText(Path.Combine(Folder("Online"), "tracks.txt"), "Wood Run|Ana\nHill Climb|Beto\n");
+		File.WriteAllText(Path.Combine(Folder("Online"), "tracks.txt"), "A - Wood Run|Ana\nB - Hill Climb|Beto\n");
 		ServerDown();
 		StartAt("Settings", "frames 3", OnlineTab, "frames 3");
 		Assert.Equal(Track.ORIGINAL_TYPE, GUISettingss.trackType);
 		Assert.Equal("01 - Basics Bumps", GUISettingss.trackName);
-		File.WriteAllText(Path.Combine(Folder("Online"), "Wood_Run.trk"), Shipped("01_-_Basics_Bumps", "Ana"));
+		File.WriteAllText(Path.Combine(Folder("Online"), "A_-_Wood_Run.trk"), Shipped("01_-_Basics_Bumps", "Ana"));
 		Run(OnlineTab, "frames 3", Right, "frames 3");
 		Assert.Equal(Track.ONLINE_TYPE, GUISettingss.trackType);
-		Assert.Equal("Hill Climb", GUISettingss.trackName);
+		Assert.Equal("B - Hill Climb", GUISettingss.trackName);
 		Assert.NotNull(GUI.Controls.Find(c => c.Kind == "Button" && c.Text.StartsWith("noImage")));
 	}
 }
