@@ -1,7 +1,10 @@
 // The tests' shared start: the server stand-in on a free port, an empty data folder for each test, and the game
 // started as a player starts it (Program.Main with the console's commands), or a later scene loaded by the test.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,14 +15,21 @@ public abstract class GameTest : IDisposable
 	static GameServer server;
 	protected readonly string data = Path.Combine(Path.GetTempPath(), "motorbike-test-" + Guid.NewGuid().ToString("N"));
 
+	// The game's static fields as a new process has them: each test starts the game afresh.
+	static readonly List<KeyValuePair<FieldInfo, object>> statics = typeof(GUISettingss).Assembly.GetTypes()
+		.Where(t => !t.IsGenericTypeDefinition)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+
 	protected GameTest()
 	{
+		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, s.Value is ICloneable ? ((ICloneable)s.Value).Clone() : s.Value);
 		if (server == null) { server = new GameServer(0); server.Start(); }
 		Environment.SetEnvironmentVariable("MOTORBIKE_DATA", data);
 		ServerUp();
 		Engine.Reset();
 		Time.timeScale = 1;
-		PlayIntroSound.messageString = string.Empty;
 	}
 
 	protected static void ServerUp() { Environment.SetEnvironmentVariable("MOTORBIKE_SERVER", server.Url); }
