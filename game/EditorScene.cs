@@ -27,7 +27,6 @@ public static partial class Scenes
 		GUISettingss.currentTotalWeight = 0;
 
 		RenderSettings.skybox = Mat("EditorSky");
-		FromIntro();
 		MainCamera(0, 0, -3000).gameObject.AddComponent<CameraControl>();
 		Obj("Main Light", null, 0, 2000, -2000).AddComponent<Light>();
 		GameObject start = Vis("StartPoint", null, -1800, 0, 0);

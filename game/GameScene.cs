@@ -8,7 +8,6 @@ public static partial class Scenes
 	static void Game()
 	{
 		RenderSettings.skybox = null;
-		FromIntro();
 		Camera camera = MainCamera(0, 0, -3000);
 		camera.gameObject.AddComponent<AudioSource>().clip = Clip("Wind", 4f);
 		GameCamera follow = camera.gameObject.AddComponent<GameCamera>();

@@ -33,7 +33,7 @@ public static partial class Scenes
 		sound.skinrest = Skin("skinrest");
 		Obj("Splash").AddComponent<Splash>();
 		Obj("LanguageManager").AddComponent<LanguageManager>();
-		Downloader();
+		Obj("TrackDownloader").AddComponent<TrackDownloader>(); // lives on: it keeps itself with DontDestroyOnLoad
 	}
 
 	static void About()
@@ -48,7 +48,6 @@ public static partial class Scenes
 		screen.skinrest = Skin("skinrest");
 		screen.skinGrey = Skin("skinGrey");
 		about.AddComponent<GUINavegation>();
-		FromIntro();
 	}
 
 	static void Settings()
@@ -113,22 +112,6 @@ public static partial class Scenes
 			Vis("Glass", body, 20, 40, 0);
 			show.bikes[i] = body;
 		}
-		FromIntro();
-	}
-
-	// One TrackDownloader lives from Intro on (it keeps itself with DontDestroyOnLoad).
-	static void Downloader()
-	{
-		if (TrackDownloader.GetInstance() == null) Obj("TrackDownloader").AddComponent<TrackDownloader>();
-	}
-
-	// What Intro leaves for the later scenes, made by a later scene loaded first (tests, tries) where still unset:
-	// the TrackDownloader, the track lists and the completed-track times.
-	static void FromIntro()
-	{
-		Downloader();
-		if (GUISettingss.trackList == null) TrackRepository.Instance.LoadLocalLists();
-		if (GUISettingss.trackTimeList == null) GUISettingss.trackTimeList = new UnityScript.Lang.Array();
 	}
 
 	// ---- shapes

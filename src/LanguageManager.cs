@@ -36,9 +36,7 @@ public class LanguageManager : MonoBehaviour
 	{
 		allDone = false;
 		yield return null;
-		IEnumerator loading = LoadLanguage(GUISettingss.defaultLanguage);
-		while (loading.MoveNext())
-			yield return loading.Current;
+		Load(GUISettingss.defaultLanguage);
 		allDone = true;
 	}
 
