@@ -5,15 +5,9 @@ using UnityEngine;
 public class FireworkControl : MonoBehaviour
 {
 	public float timeLimit = 3f;
-	private float startTime;
 
 	public virtual void Start()
 	{
-		startTime = Time.time;
-	}
-
-	public virtual void Update()
-	{
-		if (Time.time - startTime >= timeLimit) Destroy(gameObject);
+		Destroy(gameObject, timeLimit);
 	}
 }
