@@ -102,10 +102,15 @@ namespace UnityEngine
 			return list;
 		}
 
-		static void Broadcast(string name)
+		// before: run ahead of each call (OnGUI starts each script with the GUI state reset, as Unity does)
+		static void Broadcast(string name, Action before = null)
 		{
 			foreach (MonoBehaviour b in Behaviours())
-				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy && !DestroyDue(b.gameObject)) Call(b, name, null);
+				if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy && !DestroyDue(b.gameObject))
+				{
+					if (before != null) before();
+					Call(b, name, null);
+				}
 		}
 
 		// An object whose Destroy is due this frame gets no further messages before it goes.
@@ -354,11 +359,7 @@ namespace UnityEngine
 			RunCoroutines();
 			Broadcast("LateUpdate");
 			GUI.BeginFrame();
-			try
-			{
-				foreach (MonoBehaviour b in Behaviours())
-					if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) { GUI.ResetState(); Call(b, "OnGUI", null); }
-			}
+			try { Broadcast("OnGUI", GUI.ResetState); }
 			finally { GUI.EndFrame(); }
 			ProcessDestroys();
 			if (pendingLevel != null)
