@@ -36,7 +36,6 @@ public class GUINavegation : MonoBehaviour
 		for (int i = 0; i < screens.Length; i++) {
 			GUI.enabled = !locked || screens[i] == "About";
 			if (GUI.Button(new Rect(GUISettingss.widthLimit / 2 - 260 + i * 130, 5, 120, 40), LanguageManager.GetText(screens[i])) && screens[i] != Application.loadedLevelName) {
-				if (Application.loadedLevelName == "Settings") SaveSettings();
 				Application.LoadLevel(screens[i]);
 			}
 		}
