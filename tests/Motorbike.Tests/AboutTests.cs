@@ -7,8 +7,6 @@ public class AboutTests : GameTest
 {
 	const string NotRegistered = "Esta licencia no esta registrada como una compra previa.";
 
-	public AboutTests() { GUIAbout3DM.myNumber = string.Empty; } // the number field as a new start has it
-
 	// About's message: the first label it draws.
 	static string Message() { return GUI.Controls.Find(c => c.Kind == "Label").Text; }
 
@@ -40,8 +38,7 @@ public class AboutTests : GameTest
 		Assert.False(GUIAbout.unlocked);
 
 		// a second start with the same data folder, as a new process would begin: runs counted on, default language
-		Assert.Empty(Engine.Exceptions);
-		Engine.Reset();
+		Restart();
 		PlayerPrefs.DeleteKey("Language");
 		Start("frames 90");
 		Assert.Equal("About", Application.loadedLevelName);

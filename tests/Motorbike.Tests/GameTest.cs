@@ -24,12 +24,24 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, s.Value is ICloneable ? ((ICloneable)s.Value).Clone() : s.Value);
 		if (server == null) { server = new GameServer(0); server.Start(); }
 		Environment.SetEnvironmentVariable("MOTORBIKE_DATA", data);
 		ServerUp();
+		NewProcess();
+	}
+
+	static void NewProcess()
+	{
+		foreach (KeyValuePair<FieldInfo, object> s in statics) s.Key.SetValue(null, s.Value is ICloneable ? ((ICloneable)s.Value).Clone() : s.Value);
 		Engine.Reset();
 		Time.timeScale = 1;
+	}
+
+	// The game quits (no script having thrown) and a new process will start it: the saved files stay.
+	protected static void Restart()
+	{
+		Assert.Empty(Engine.Exceptions);
+		NewProcess();
 	}
 
 	protected static void ServerUp() { Environment.SetEnvironmentVariable("MOTORBIKE_SERVER", server.Url); }

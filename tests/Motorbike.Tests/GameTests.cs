@@ -266,8 +266,7 @@ public class GameTests : GameTest
 		string best = TimeShown().Substring(6);
 		Run("quit");
 
-		Engine.Reset();
-		GUISettingss.trackTimeList = null;
+		Restart();
 		Start("frames 120");
 		Assert.Contains(GUISettingss.trackTimeList.ToBuiltin(typeof(string)).Cast<string>(), e => e.StartsWith("03 - Mill Path|"));
 		GUISettingss.trackName = "03 - Mill Path";

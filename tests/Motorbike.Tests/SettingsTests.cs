@@ -77,13 +77,12 @@ public class SettingsTests : GameTest
 		StartAt("Settings", "frames 3");
 		Assert.Empty(GUISettingss.onlineTrackList);
 		Assert.False(Control("Online").Enabled);
-		Engine.Reset();
+		Restart();
 		ServerUp();
 		StartAt("Settings", "frames 3");
 		Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Tracks", "tracks.txt")), File.ReadAllText(Path.Combine(Folder("Online"), "tracks.txt")));
 		Assert.Equal(new[] { "A - Wood Run", "B - Hill Climb" }, GUISettingss.onlineTrackList);
-		Engine.Reset();
-		GUISettingss.onlineTrackList = new string[0];
+		Restart();
 		ServerDown();
 		StartAt("Settings", "frames 3");
 		Assert.Equal(new[] { "A - Wood Run", "B - Hill Climb" }, GUISettingss.onlineTrackList);
@@ -147,7 +146,7 @@ public class SettingsTests : GameTest
 			Assert.NotNull(Control("Opciones"));
 		}
 		finally { File.Delete(spanish); }
-		Engine.Reset();
+		Restart();
 		Start("frames 120");
 		GUISettingss.PS3 = true; // the gamepad layout: keys move the focus to the options, space toggles
 		Application.LoadLevel("Settings");
@@ -161,9 +160,7 @@ public class SettingsTests : GameTest
 		StartAt("Settings", "frames 3", "click Rider", "click Color", Right, "clickat 970 690", "frames 2", Thumbnail, "frames 10");
 		Assert.Equal("Game", Application.loadedLevelName);
 		Assert.NotNull(Control("02 - Desert Dunes"));
-		Engine.Reset();
-		GUISettingss.pilot = GUISettingss.bikeStyle = GUISettingss.defaultLanguage = 0;
-		GUISettingss.trackName = "";
+		Restart();
 		Start("frames 120");
 		Assert.Equal(new[] { 2, 1, 11 }, new[] { GUISettingss.pilot, GUISettingss.bikeStyle, GUISettingss.defaultLanguage });
 		Assert.Equal("02 - Desert Dunes", GUISettingss.trackName);
