@@ -103,13 +103,13 @@ namespace UnityEngine
 		public static void BeginFrame()
 		{
 			pass = new List<GUIControl>();
-			groups.Clear();
 			click = queuedClick; queuedClick = null;
 			text = queuedText; queuedText = null;
 			fieldIndex = 0;
-			matrix = Matrix4x4.identity; enabled = true; current = null;
+			ResetState();
 		}
 
+		// the state each OnGUI call starts with
 		internal static void ResetState() { matrix = Matrix4x4.identity; enabled = true; current = null; groups.Clear(); }
 
 		public static void EndFrame()
@@ -122,10 +122,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			pass = new List<GUIControl>(); last = new List<GUIControl>();
-			groups.Clear();
 			queuedClick = click = null; queuedText = text = null;
 			focus = -1; fieldIndex = 0;
-			matrix = Matrix4x4.identity; enabled = true; current = null;
+			ResetState();
 		}
 
 		// ---- recording and hit testing ----
