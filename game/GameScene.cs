@@ -63,7 +63,7 @@ public static partial class Scenes
 	}
 
 	// "Terrains": TerrainControl with the four terrain generators (index order of TerrainControl) and the track pieces.
-	// The generators' values keep their loops sound (notes g5 §5): sideOffset >= 16 (MountainPath 21),
+	// The generators' values keep their loops sound: sideOffset >= 16 (MountainPath 21),
 	// baseSideOffset >= 4 (DesertDunes 10, MountainPath 5, so that the decoration steps are not 0).
 	static TerrainControl Terrains()
 	{

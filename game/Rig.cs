@@ -1,4 +1,4 @@
-// The bike prefabs of the Game scene: "Moto" (bike + rider rig, notes g6 §C) and "Moto_Static" (the crashed bike).
+// The bike prefabs of the Game scene: "Moto" (bike + rider rig) and "Moto_Static" (the crashed bike).
 // The bike faces +x; units as in the game (a track step is 40). Layers: 9 bike, 13 rider while riding.
 using System;
 using UnityEngine;

@@ -5,7 +5,8 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 
-// A track: its line, terrain, obstacles, best time and image. File format: `key=value` lines (see shared/PLAN.md).
+// A track: its line, terrain, obstacles, best time and image. File format: `key=value` lines: `name=`, `author=`, `terrain=` (0-3), `best=`,
+// one `point=x y z` a line (at least 8), `obstacle=` name TAB x TAB y TAB z TAB rx TAB ry TAB rz TAB scale TAB 0|1 (dynamic), `image=` (base64 PNG, may be empty).
 [Serializable]
 public class Track
 {

@@ -1,4 +1,4 @@
-// Start-up, the licence check, the About screen and the tab bar, driven from the start as a player does (issue 4).
+// Start-up, the licence check, the About screen and the tab bar, driven from the start as a player does.
 // The 3DM build stays locked throughout: no test stores or computes a matching key.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The track editor (issue 7): the line drawn with the mouse (LineTracer) and the pieces set with it (TrackElementControl).
+// The track editor: the line drawn with the mouse (LineTracer) and the pieces set with it (TrackElementControl).
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
