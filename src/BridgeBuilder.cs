@@ -39,7 +39,7 @@ public class BridgeBuilder : MonoBehaviour
 			Vector3 b = DeckPoint((float)(i + 1) / count, span);
 			Vector3 along = b - a;
 			GameObject piece = plank != null ? Instantiate(plank) as GameObject : new GameObject("Plank");
-			if (plank == null) piece.AddComponent(typeof(BoxCollider));
+			if (plank == null) ((BoxCollider)piece.AddComponent(typeof(BoxCollider))).size = new Vector3(plankLength, 1, 1);
 			piece.transform.position = (a + b) * 0.5f;
 			piece.transform.rotation = Quaternion.AngleAxis(Mathf.Atan2(along.y, along.x) * Mathf.Rad2Deg, Vector3.forward);
 			Vector3 scale = piece.transform.localScale;

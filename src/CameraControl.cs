@@ -95,7 +95,7 @@ public class CameraControl : MonoBehaviour {
  				
  				else {
 					
-					if(Input.touchCount == 0) prevdistance = 0;
+					if(Input.touchCount < 2) prevdistance = 0;
 
 					if(Input.touchCount == 1) {
 						

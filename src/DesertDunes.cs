@@ -177,6 +177,7 @@ public class DesertDunes : MonoBehaviour
 			{
 				plantsArr.Clear();
 			}
+			UnityEngine.Object.Destroy(((MeshFilter)collider2.GetComponent(typeof(MeshFilter))).sharedMesh);
 			UnityEngine.Object.Destroy(collider2);
 		}
 		else

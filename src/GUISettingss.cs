@@ -1216,6 +1216,7 @@ public class GUISettingss : MonoBehaviour
 			if (!TrackDownloader.GetInstance().errorLoading) {
 				this.track = new Track(innerTName, TrackDownloader.GetInstance().trackData);
 				if (this.track.LoadOnlineTrack()) {
+					UnityEngine.Object.Destroy(this.trackImage);
 					this.trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 					this.trackImage.LoadImage(this.track.imageData);
 					this.isImageLoaded = true;
@@ -1237,6 +1238,7 @@ public class GUISettingss : MonoBehaviour
 				}
 				if (this.track.LoadOfflineTrack()) {
 					this.trackAuthor = LanguageManager.GetText("by:") + " " + this.track.author;
+					UnityEngine.Object.Destroy(this.trackImage);
 					this.trackImage = new UnityEngine.Texture2D(200, 150, UnityEngine.TextureFormat.ARGB32, false);
 					this.trackImage.LoadImage(this.track.imageData);
 					this.isImageLoaded = true;
@@ -1255,6 +1257,7 @@ public class GUISettingss : MonoBehaviour
 						this.track.trackType = Track.ORIGINAL_TYPE;
 					}
 					if (this.track.LoadTrack()) {
+						UnityEngine.Object.Destroy(this.trackImage);
 						this.trackImage = new UnityEngine.Texture2D(200, 150, UnityEngine.TextureFormat.ARGB32, false);
 						this.trackImage.LoadImage(this.track.imageData);
 						this.trackAuthor = LanguageManager.GetText("by:") + " " + this.track.author;
@@ -1402,6 +1405,7 @@ public class GUISettingss : MonoBehaviour
 							}
 						}
 						else {
+							UnityEngine.Object.Destroy(this.trackImage);
 							this.trackImage = (Texture2D)UnityEngine.Object.Instantiate(this.noImage);
 						}
 					}
@@ -1428,6 +1432,7 @@ public class GUISettingss : MonoBehaviour
 					this.track.trackName = trackName;
 					this.track.trackType = GUISettingss.trackType;
 				}
+				UnityEngine.Object.Destroy(this.trackImage);
 				this.trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 				if (this.track.LoadTrack()) {
 					this.trackImage.LoadImage(this.track.imageData);
@@ -1461,6 +1466,7 @@ public class GUISettingss : MonoBehaviour
 					this.track.trackName = trackName;
 					this.track.trackType = GUISettingss.trackType;
 				}
+				UnityEngine.Object.Destroy(this.trackImage);
 				this.trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
 				if (this.track.LoadCustomTrack()) {
 					this.trackImage.LoadImage(this.track.imageData);

@@ -370,7 +370,7 @@ public class GUISettingssOriginal : MonoBehaviour
                 StartCoroutine(GetRating());
         }
 
-        if (Input.GetKeyDown("r") && (Track.ONLINE_TYPE != 0))
+        if (Input.GetKeyDown("r") && (trackType == Track.ONLINE_TYPE))
             StartCoroutine(RedownloadTrack());
 
         if ((!isDownloadingRating) && (Input.GetKeyUp(KeyCode.Mouse0)) && (trackType == Track.ONLINE_TYPE) && (!isButtonPressed))
@@ -693,6 +693,7 @@ public class GUISettingssOriginal : MonoBehaviour
 
             if (track.LoadOnlineTrack())
             {
+                Destroy(trackImage);
                 trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
                 trackImage.LoadImage(track.imageData);
 
@@ -718,6 +719,7 @@ public class GUISettingssOriginal : MonoBehaviour
             {
                 trackAuthor = LanguageManager.GetText("by:") + " " + track.author;
 
+                Destroy(trackImage);
                 trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
                 trackImage.LoadImage(track.imageData);
 
@@ -741,6 +743,7 @@ public class GUISettingssOriginal : MonoBehaviour
 
                 if (track.LoadTrack())
                 {
+                    Destroy(trackImage);
                     trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
                     trackImage.LoadImage(track.imageData);
 
@@ -927,6 +930,7 @@ public class GUISettingssOriginal : MonoBehaviour
                     }
                     else
                     {
+                        Destroy(trackImage);
                         trackImage = (Texture2D)Instantiate(noImage);
                     }
                 }
@@ -956,6 +960,7 @@ public class GUISettingssOriginal : MonoBehaviour
                     track.trackType = GUISettingssOriginal.trackType;
                 }
 
+                Destroy(trackImage);
                 trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
                 if (track.LoadTrack())
                 {
@@ -995,6 +1000,7 @@ public class GUISettingssOriginal : MonoBehaviour
                     track.trackType = GUISettingssOriginal.trackType;
                 }
 
+                Destroy(trackImage);
                 trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
                 if (track.LoadCustomTrack())
                 {

@@ -173,6 +173,7 @@ public class LevelControl : MonoBehaviour
 
             if (trackObject.isDynamic || (obs.GetComponent (typeof(TrackElementControl)) as TrackElementControl).isForeverStatic) {
                 obs.transform.parent = dynamicObjCollector;
+                foreach (Component body in obs.GetComponentsInChildren (typeof(Rigidbody))) dynamicArr.Push (body);
             } else {
                 (obs.GetComponent (typeof(TrackElementControl)) as TrackElementControl).ChangeBehavior ();
                 obs.transform.parent = staticObjCollector;

@@ -378,6 +378,8 @@ public class LineTracer : MonoBehaviour {
 		
 		points = new UnityScript.Lang.Array();
 		
+		tempPoints = new UnityScript.Lang.Array();
+		
 		prevMovAvgLength = movAvgLength;
 		
 		num = 0;
@@ -391,6 +393,8 @@ public class LineTracer : MonoBehaviour {
 			tempPoint.upDir = Vector3.up;
 			
 			points.Push(tempPoint);
+			
+			tempPoints.Push(tempPoint.point);
 			
 			num++;
 		}

@@ -113,6 +113,7 @@ public class MountainChain : MonoBehaviour {
 				Destroy( t.gameObject);
 			}
 			plantsArr.Clear();
+			Destroy(((MeshFilter)collider2.GetComponent(typeof(MeshFilter))).sharedMesh);
 			Destroy(collider2);
 		}else{
 			Init();

@@ -127,6 +127,7 @@ public class MountainPath : MonoBehaviour
 			{
                 ((System.Collections.CollectionBase)plantsArr).Clear();
 			}
+			UnityEngine.Object.Destroy(((MeshFilter)collider2.GetComponent(typeof(MeshFilter))).sharedMesh);
 			UnityEngine.Object.Destroy(collider2);
 		}
 		else
@@ -396,7 +397,7 @@ public class MountainPath : MonoBehaviour
 			}
 		}
 		float uStep = 1f / (float)(trackLength - 1);
-		float vStep = 1f / (float)(baseSideOffset + 2 + 1 - 1);
+		float vStep = 1f / (float)(2 + 1 - 1);
 		for (int k = myColliderOffset; k < arrayLength - myColliderOffset; k++)
 		{
 			for (int l = baseSideOffset; l < baseSideOffset + 2 + 1; l++)

@@ -26,7 +26,7 @@ public class PilotCollision : MonoBehaviour {
 	}
 	
 	public virtual void Update() {
-		if (animcontrol.isCrashed && imTorso)
+		if (!animcontrol.isCrashed && imTorso)
 			if (myTransform.localRotation.eulerAngles.x > 70)  {
 				animcontrol.wasPilotTouched = true;
 				animcontrol.isCrashed = true;

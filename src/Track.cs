@@ -175,7 +175,12 @@ public class Track
 		author = fileAuthor;
 		terrainIndex = terrain;
 		bestTime = best;
-		imageData = image.Length > 0 ? image : new Texture2D(200, 150).EncodeToPNG(); // a blank thumbnail when the track has none
+		if (image.Length == 0) { // a blank thumbnail when the track has none
+			Texture2D blank = new Texture2D(200, 150);
+			image = blank.EncodeToPNG();
+			UnityEngine.Object.Destroy(blank);
+		}
+		imageData = image;
 		trackLine = points.ToArray();
 		obstacles = obs.ToArray();
 		return true;

@@ -65,7 +65,7 @@ public class TrackDownloader : UnityEngine.MonoBehaviour
 			this.isOffline = true;
 		}
 		else{
-			trackPath = page.text;
+			trackPath = page.text.Trim();
 			
 			page = new UnityEngine.WWW(trackPath + "tracks.txt");
 			

@@ -168,7 +168,7 @@ public class TrackElementControl : MonoBehaviour
 					innerCube.renderer.material.color = color;
 				}
 			}
-			for (i = 1; i <= innerAnchor.childCount; i++)
+			for (i = innerAnchor.childCount; i >= 1; i--)
 				innerAnchor.Find ((("Column" + i))).parent = myTransform;
 		}
 	}

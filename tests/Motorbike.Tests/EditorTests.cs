@@ -62,6 +62,24 @@ public class EditorTests : GameTest
 	}
 
 	[Fact]
+	public void ALoadedLineIsSmoothedAgainWhenTheAverageLengthChanges()
+	{
+		StartAt("Editor", "frames 2");
+		Vector3[] saved = DrawLine();
+		Application.LoadLevel("Editor");
+		Run("frames 2");
+		GUISettingss.currentTrackPoints = saved; // the editor's load: a saved line set back
+		LineTracer tracer = GameObject.Find("LineTracer").GetComponent<LineTracer>();
+		tracer.SetPoints();
+		tracer.movAvgLength = 5;
+		Run("frames 1");
+		Vector3[] line = GUISettingss.currentTrackPoints;
+		Assert.Equal(saved.Length, line.Length);
+		for (int i = 0; i < line.Length; i++) Assert.Equal(saved[i].x, line[i].x);
+		Assert.Equal(saved.Skip(40).Take(11).Average(p => p.y), line[45].y, 2);
+	}
+
+	[Fact]
 	public void PointsThatBreakTheRulesAreNotTaken()
 	{
 		StartAt("Editor", "frames 2");

@@ -121,6 +121,8 @@ public class GameTests : GameTest
 					return Mathf.Abs(top.x - mid.x) < 0.1f && Mathf.Abs(top.y - mid.y) < 0.1f;
 				});
 			}
+			if (t == 2)  // the path's texture spans its three columns
+				Assert.Equal(1f, GameObject.Find("Terrains/MountainPath/Collider").GetComponent<MeshFilter>().sharedMesh.uv.Max(u => u.y));
 			if (t < 3)   // the noise raises uneven hills beside the track: the highest row differs along x
 				Assert.True(mesh.vertices.Where(v => v.y > 400).Select(v => Mathf.Round(v.y)).Distinct().Count() > 20, names[t]);
 		}
