@@ -144,7 +144,7 @@ public static partial class Scenes
 			Collide(arm, rider);
 			GameObject forearm = Part("ANTEBRAZO " + side, arm, 7, -4, 0, arm, 2);
 			forearm.AddComponent<ElbowControl>().elbowTorque = 2000;
-			GameObject hand = Part("MANO " + side, forearm, 8, -4, 0, null, 1);
+			GameObject hand = Part("MANO " + side, forearm, 8, -4, 0, forearm, 1);
 			Obj("DEDOS " + side, hand, 3, 0, 0);
 			GameObject thigh = Part("MUSLO " + side, hip, 0, -2, z, hip, 6);
 			thigh.AddComponent<HipControl>().hipTorque = 3000;
@@ -152,7 +152,7 @@ public static partial class Scenes
 			GameObject knee = Part("PIERNA " + side, thigh, 10, -8, 0, thigh, 4);
 			knee.AddComponent<KneeControl>().kneeTorque = 2000;
 			GameObject ankle = Obj("TOBILLO " + side, knee, -3, -10, 0);
-			Part("PIE " + side, ankle, 2, -2, 0, null, 1);
+			Part("PIE " + side, ankle, 2, -2, 0, knee, 1);
 			if (side == "DER")
 			{
 				crash.rightHand = hand.transform;

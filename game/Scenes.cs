@@ -79,6 +79,7 @@ public static partial class Scenes
 		Color[] tick = new Color[400];
 		for (int i = 0; i < tick.Length; i++) tick[i] = Color.green;
 		menu.checkedImage.SetPixels(tick); // the tick stamped on completed tracks, green so that it shows
+		menu.checkedImage.Apply();
 		menu.stars = Texs("star", 5, 32, 32);
 		menu.emptystar = Tex("emptystar", 32, 32);
 		menu.halfstar = Tex("halfstar", 32, 32);
@@ -90,7 +91,7 @@ public static partial class Scenes
 
 		// the rider preview drawn into rendTexture: the four riders and the two bikes, the chosen one shown
 		GameObject preview = Obj("Preview", null, 0, -5000, 0);
-		Obj("PreviewCamera", preview, 0, 40, -150).AddComponent<Camera>();
+		Obj("PreviewCamera", preview, 0, 40, -150).AddComponent<Camera>().targetTexture = menu.rendTexture;
 		RiderPreview show = preview.AddComponent<RiderPreview>();
 		show.riders = new GameObject[4];
 		for (int i = 0; i < 4; i++)

@@ -9,6 +9,7 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
+		public RenderTexture targetTexture { get; set; }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
