@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityScript.Lang;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public class GUISettingss : MonoBehaviour
@@ -269,7 +268,7 @@ public class GUISettingss : MonoBehaviour
 	{
 		this.prevGroup = this.settingsGroup;
 		this.groupOffset = (this.settingsGroup - 1) * -550;
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(GUISettingss.trackTimeList, null)) {
+		if (GUISettingss.trackTimeList == null) {
 			GUISettingss.trackTimeList = new UnityScript.Lang.Array();
 		}
 		GUISettingss.isOnReplay = false;
@@ -297,14 +296,14 @@ public class GUISettingss : MonoBehaviour
 	public virtual void Update()
 	{
 		if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-			this.trackSliderMaxPos = (float)Extensions.get_length(GUISettingss.trackList) - 1;
+			this.trackSliderMaxPos = (float)GUISettingss.trackList.Length - 1;
 		}
 		else {
 			if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-				this.trackSliderMaxPos = Boo.Lang.Runtime.RuntimeServices.EqualityOperator(GUISettingss.onlineTrackList, null) ? 0 : Extensions.get_length(GUISettingss.onlineTrackList) - 1;
+				this.trackSliderMaxPos = GUISettingss.onlineTrackList == null ? 0 : GUISettingss.onlineTrackList.Length - 1;
 			}
 			else {
-				this.trackSliderMaxPos = (float)Extensions.get_length(GUISettingss.customTrackList) - 1;
+				this.trackSliderMaxPos = (float)GUISettingss.customTrackList.Length - 1;
 			}	
 		}
 		if (GUISettingss.trackType != this.previousTrackType) {
@@ -580,8 +579,8 @@ public class GUISettingss : MonoBehaviour
 					}
 					if (GUISettingss.navRef == 2) {
 						GUISettingss.bike++;
-						if (GUISettingss.bike > (Extensions.get_length(this.selBike) - 1)) {
-							GUISettingss.bike = Extensions.get_length(this.selBike) - 1;
+						if (GUISettingss.bike > (this.selBike.Length - 1)) {
+							GUISettingss.bike = this.selBike.Length - 1;
 						}
 					}
 					if (GUISettingss.navRef == 3) {
@@ -589,15 +588,15 @@ public class GUISettingss : MonoBehaviour
 							return;
 						}
 						GUISettingss.trackType++;
-						if (GUISettingss.trackType > (Extensions.get_length(this.trackTypes) - 1)) {
-							GUISettingss.trackType = Extensions.get_length(this.trackTypes) - 1;
+						if (GUISettingss.trackType > (this.trackTypes.Length - 1)) {
+							GUISettingss.trackType = this.trackTypes.Length - 1;
 						}
 					}
 					if (GUISettingss.navRef == 4) {
 						if (!this.isDownloadingRating) {
 							if (GUISettingss.isOnlineTrackLoaded) {
 								GUISettingss.listIndex++;
-								if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < Extensions.get_length(GUISettingss.trackList))) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.onlineTrackList)) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.customTrackList)))) {
+								if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < GUISettingss.trackList.Length)) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < GUISettingss.onlineTrackList.Length) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < GUISettingss.customTrackList.Length))) {
 									if (GUISettingss.isOnlineTrackLoaded) {
 										this.trackSliderPos = (float)GUISettingss.listIndex;
 										this.prevTrackSliderPos = this.trackSliderPos;
@@ -606,14 +605,14 @@ public class GUISettingss : MonoBehaviour
 								}
 								else {
 									if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-										GUISettingss.listIndex = Extensions.get_length(GUISettingss.trackList) - 1;
+										GUISettingss.listIndex = GUISettingss.trackList.Length - 1;
 									}
 									else {
 										if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-											GUISettingss.listIndex = Extensions.get_length(GUISettingss.onlineTrackList) - 1;
+											GUISettingss.listIndex = GUISettingss.onlineTrackList.Length - 1;
 										}
 										else {
-											GUISettingss.listIndex = Extensions.get_length(GUISettingss.customTrackList) - 1;
+											GUISettingss.listIndex = GUISettingss.customTrackList.Length - 1;
 										}
 									}
 									this.trackSliderPos = (float)GUISettingss.listIndex;
@@ -628,8 +627,8 @@ public class GUISettingss : MonoBehaviour
 					}
 					if (GUISettingss.navRef == 5) {
 						GUISettingss.selectedTerrain++;
-						if (GUISettingss.selectedTerrain > (Extensions.get_length(this.terrains) - 1)) {
-							GUISettingss.selectedTerrain = Extensions.get_length(this.terrains) - 1;
+						if (GUISettingss.selectedTerrain > (this.terrains.Length - 1)) {
+							GUISettingss.selectedTerrain = this.terrains.Length - 1;
 						}
 					}
 					if (GUISettingss.navRef == 7) {
@@ -664,20 +663,20 @@ public class GUISettingss : MonoBehaviour
 							if (!this.isDownloadingRating) {
 								if (GUISettingss.isOnlineTrackLoaded) {
 									GUISettingss.listIndex++;
-									if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < Extensions.get_length(GUISettingss.trackList))) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.onlineTrackList)) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.customTrackList)))) {
+									if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < GUISettingss.trackList.Length)) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < GUISettingss.onlineTrackList.Length) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < GUISettingss.customTrackList.Length))) {
 										this.trackSliderPos = (float)GUISettingss.listIndex;
 										this.UpdateTrackName();
 									}
 									else {
 										if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-											GUISettingss.listIndex = Extensions.get_length(GUISettingss.trackList) - 1;
+											GUISettingss.listIndex = GUISettingss.trackList.Length - 1;
 										}
 										else {
 											if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-												GUISettingss.listIndex = Extensions.get_length(GUISettingss.onlineTrackList) - 1;
+												GUISettingss.listIndex = GUISettingss.onlineTrackList.Length - 1;
 											}
 											else {
-												GUISettingss.listIndex = Extensions.get_length(GUISettingss.customTrackList) - 1;
+												GUISettingss.listIndex = GUISettingss.customTrackList.Length - 1;
 											}
 										}
 										this.trackSliderPos = (float)GUISettingss.listIndex;
@@ -722,7 +721,7 @@ public class GUISettingss : MonoBehaviour
 						if (GUISettingss.navRef == 0) {
 							if (this.butRef == 0) {
 								GUISettingss.pilot++;
-								if (GUISettingss.pilot >= Extensions.get_length(this.selPilot)) {
+								if (GUISettingss.pilot >= this.selPilot.Length) {
 									GUISettingss.pilot = 0;
 								}
 							}
@@ -814,14 +813,14 @@ public class GUISettingss : MonoBehaviour
 			this.maxwidth = GUISettingss.widthLimit;
 			this.maxheight = GUISettingss.widthLimit*Screen.height/Screen.width;
 		}
-		int width = Screen.height * GUISettingss.widthLimit/Screen.width;
-		int a = 1000;
-		GUI.BeginGroup(new Rect(this.groupOffset - a + this.maxwidth*0.5f, 20, a * 2 + 200, width));
+		int groupHeight = Screen.height * GUISettingss.widthLimit/Screen.width;
+		int center = 1000;
+		GUI.BeginGroup(new Rect(this.groupOffset - center + this.maxwidth*0.5f, 20, center * 2 + 200, groupHeight));
 		if (GUISettingss.PS3) {
 			GUI.skin = null;
-			GUI.DrawTexture(new Rect(a - 810, this.maxheight*0.5f - 180, 360, 360), this.rendTexture, ScaleMode.StretchToFill, false, 0);
+			GUI.DrawTexture(new Rect(center - 810, this.maxheight*0.5f - 180, 360, 360), this.rendTexture, ScaleMode.StretchToFill, false, 0);
 			if (GUISettingss.navRef < 0 || GUISettingss.navRef > 2) {
-				GUI.Box(new Rect(a - 810, this.maxheight*0.5f - 180, 360, 360), String.Empty);
+				GUI.Box(new Rect(center - 810, this.maxheight*0.5f - 180, 360, 360), String.Empty);
 			}
 			if (GUISettingss.navRef == 0) {
 				GUI.enabled = true;
@@ -830,16 +829,16 @@ public class GUISettingss : MonoBehaviour
 				GUI.enabled = false;
 			}
 			GUI.skin = this.skinrest;
-			this.butRef = GUI.SelectionGrid(new Rect(a - 940, this.maxheight*0.5f - 130, 120, 60), this.butRef, new String[] {
+			this.butRef = GUI.SelectionGrid(new Rect(center - 940, this.maxheight*0.5f - 130, 120, 60), this.butRef, new String[] {
 				LanguageManager.GetText("Pilot")
 			}, 1);
-			this.butRef = 1 + GUI.SelectionGrid(new Rect(a - 940, this.maxheight*0.5f - 60, 120, 60), this.butRef - 1, new String[] {
+			this.butRef = 1 + GUI.SelectionGrid(new Rect(center - 940, this.maxheight*0.5f - 60, 120, 60), this.butRef - 1, new String[] {
 				LanguageManager.GetText("Outfit")
 			}, 1);
-			this.butRef = 2 + GUI.SelectionGrid(new Rect(a - 940, this.maxheight*0.5f + 10, 120, 60), this.butRef - 2, new String[] {
+			this.butRef = 2 + GUI.SelectionGrid(new Rect(center - 940, this.maxheight*0.5f + 10, 120, 60), this.butRef - 2, new String[] {
 				LanguageManager.GetText("Bike")
 			}, 1);
-			this.butRef = 3 + GUI.SelectionGrid(new Rect(a - 940, this.maxheight*0.5f + 80, 120, 60), this.butRef - 3, new String[] {
+			this.butRef = 3 + GUI.SelectionGrid(new Rect(center - 940, this.maxheight*0.5f + 80, 120, 60), this.butRef - 3, new String[] {
 				LanguageManager.GetText("Color")
 			}, 1);
 			if (GUISettingss.navRef == 3) {
@@ -848,26 +847,26 @@ public class GUISettingss : MonoBehaviour
 			else {
 				GUI.enabled = false;
 			}
-			int b = 180;
+			int trackOffset = 180;
 			GUI.skin = this.skintop;
-			GUISettingss.trackType = GUI.SelectionGrid(new Rect(a - 470 + b, this.maxheight*0.5f - 100, 120, 60), GUISettingss.trackType, new String[] {
+			GUISettingss.trackType = GUI.SelectionGrid(new Rect(center - 470 + trackOffset, this.maxheight*0.5f - 100, 120, 60), GUISettingss.trackType, new String[] {
 				LanguageManager.GetText("Original")
 			}, 1);
 			GUI.skin = this.skinmiddle;
 			if (!this.isOnlineListLoaded && GUI.enabled) {
 				GUI.enabled = false;
 			}
-			GUISettingss.trackType = 1 + GUI.SelectionGrid(new Rect(a - 470 + b, this.maxheight*0.5f - 40, 120, 60), GUISettingss.trackType - 1, new String[] {
+			GUISettingss.trackType = 1 + GUI.SelectionGrid(new Rect(center - 470 + trackOffset, this.maxheight*0.5f - 40, 120, 60), GUISettingss.trackType - 1, new String[] {
 				LanguageManager.GetText("Online")
 			}, 1);
 			if (GUISettingss.navRef == 3) {
 				GUI.enabled = true;
 			}
 			GUI.skin = this.skinbottom;
-			if (Extensions.get_length(GUISettingss.customTrackList) <= 0 && GUI.enabled) {
+			if (GUISettingss.customTrackList.Length <= 0 && GUI.enabled) {
 				GUI.enabled = false;
 			}
-			GUISettingss.trackType = 2 + GUI.SelectionGrid(new Rect(a - 470 + b, this.maxheight*0.5f + 20, 120, 60), GUISettingss.trackType - 2, new String[] {
+			GUISettingss.trackType = 2 + GUI.SelectionGrid(new Rect(center - 470 + trackOffset, this.maxheight*0.5f + 20, 120, 60), GUISettingss.trackType - 2, new String[] {
 				LanguageManager.GetText("Custom")
 			}, 1);
 			if (GUISettingss.navRef == 4) {
@@ -877,29 +876,29 @@ public class GUISettingss : MonoBehaviour
 				GUI.enabled = false;
 			}
 			GUI.skin = this.skinrest;
-			GUI.Label(new Rect(a - 310 + b, this.maxheight*0.5f - 160, 170, 40), this.trackName2);
-			GUI.Label(new Rect(a - 140 + b, this.maxheight*0.5f - 160, 130, 40), this.trackAuthor);
+			GUI.Label(new Rect(center - 310 + trackOffset, this.maxheight*0.5f - 160, 170, 40), this.trackName2);
+			GUI.Label(new Rect(center - 140 + trackOffset, this.maxheight*0.5f - 160, 130, 40), this.trackAuthor);
 			if (!(this.rating <= 0) && GUISettingss.trackType == Track.ONLINE_TYPE) {
 				GUI.skin = this.emptySkin;
-				GUI.Label(new Rect(a - 218 + b, this.maxheight*0.5f - 120, 16, 16), this.stars[0]);
-				GUI.Label(new Rect(a - 202 + b, this.maxheight*0.5f - 120, 16, 16), this.stars[1]);
-				GUI.Label(new Rect(a - 186 + b, this.maxheight*0.5f - 120, 16, 16), this.stars[2]);
-				GUI.Label(new Rect(a - 170 + b, this.maxheight*0.5f - 120, 16, 16), this.stars[3]);
-				GUI.Label(new Rect(a - 154 + b, this.maxheight*0.5f - 120, 16, 16), this.stars[4]);
+				GUI.Label(new Rect(center - 218 + trackOffset, this.maxheight*0.5f - 120, 16, 16), this.stars[0]);
+				GUI.Label(new Rect(center - 202 + trackOffset, this.maxheight*0.5f - 120, 16, 16), this.stars[1]);
+				GUI.Label(new Rect(center - 186 + trackOffset, this.maxheight*0.5f - 120, 16, 16), this.stars[2]);
+				GUI.Label(new Rect(center - 170 + trackOffset, this.maxheight*0.5f - 120, 16, 16), this.stars[3]);
+				GUI.Label(new Rect(center - 154 + trackOffset, this.maxheight*0.5f - 120, 16, 16), this.stars[4]);
 			}
 			GUI.skin = null;
-			GUI.DrawTexture(new Rect(a - 302 + b, this.maxheight*0.5f - 92, 245, 184), this.trackImage, ScaleMode.StretchToFill, false, 0);
+			GUI.DrawTexture(new Rect(center - 302 + trackOffset, this.maxheight*0.5f - 92, 245, 184), this.trackImage, ScaleMode.StretchToFill, false, 0);
 			GUI.skin = this.skinImagePS3;
-			GUI.Button(new Rect(a - 310 + b, this.maxheight*0.5f - 100, 260, 200), String.Empty);
+			GUI.Button(new Rect(center - 310 + trackOffset, this.maxheight*0.5f - 100, 260, 200), String.Empty);
 			GUI.skin = this.skinTracks;
 			if (!(this.trackSliderPos <= this.trackSliderMaxPos)) {
 				this.trackSliderPos = this.trackSliderMaxPos;
 			}
 			if (!(this.trackSliderMaxPos <= 0)) {
-				this.trackSliderPos = GUI.VerticalSlider(new Rect(a - 310 + b, this.maxheight*0.5f - 100, 50, 200), this.trackSliderPos, 0, this.trackSliderMaxPos);
+				this.trackSliderPos = GUI.VerticalSlider(new Rect(center - 310 + trackOffset, this.maxheight*0.5f - 100, 50, 200), this.trackSliderPos, 0, this.trackSliderMaxPos);
 			}
 			else {
-				this.trackSliderPos = GUI.VerticalSlider(new Rect(a - 310 + b, this.maxheight*0.5f - 100, 50, 200), this.trackSliderPos, 0, this.trackSliderMaxPos, "VerticalSlider", GUIStyle.none);
+				this.trackSliderPos = GUI.VerticalSlider(new Rect(center - 310 + trackOffset, this.maxheight*0.5f - 100, 50, 200), this.trackSliderPos, 0, this.trackSliderMaxPos, "VerticalSlider", GUIStyle.none);
 			}
 			if (GUISettingss.navRef == 5) {
 				GUI.enabled = true;
@@ -908,16 +907,16 @@ public class GUISettingss : MonoBehaviour
 				GUI.enabled = false;
 			}
 			GUI.skin = this.skintop;
-			GUISettingss.selectedTerrain = GUI.SelectionGrid(new Rect(a - 10 + b, this.maxheight*0.5f - 100, 120, 60), GUISettingss.selectedTerrain, new String[] {
+			GUISettingss.selectedTerrain = GUI.SelectionGrid(new Rect(center - 10 + trackOffset, this.maxheight*0.5f - 100, 120, 60), GUISettingss.selectedTerrain, new String[] {
 				LanguageManager.GetText("Spring")
 			}, 1);
 			GUI.skin = this.skinmiddle;
-			GUISettingss.selectedTerrain = 1 + GUI.SelectionGrid(new Rect(a - 10 + b, this.maxheight*0.5f - 40, 120, 120), GUISettingss.selectedTerrain - 1, new String[] {
+			GUISettingss.selectedTerrain = 1 + GUI.SelectionGrid(new Rect(center - 10 + trackOffset, this.maxheight*0.5f - 40, 120, 120), GUISettingss.selectedTerrain - 1, new String[] {
 				LanguageManager.GetText("Summer"),
 				LanguageManager.GetText("Fall")
 			}, 1);
 			GUI.skin = this.skinbottom;
-			GUISettingss.selectedTerrain = 3 + GUI.SelectionGrid(new Rect(a - 10 + b, this.maxheight*0.5f + 80, 120, 60), GUISettingss.selectedTerrain - 3, new String[] {
+			GUISettingss.selectedTerrain = 3 + GUI.SelectionGrid(new Rect(center - 10 + trackOffset, this.maxheight*0.5f + 80, 120, 60), GUISettingss.selectedTerrain - 3, new String[] {
 				LanguageManager.GetText("Winter")
 			}, 1);
 			GUI.skin = this.skinrest;
@@ -927,105 +926,105 @@ public class GUISettingss : MonoBehaviour
 			else {
 				GUI.enabled = false;
 			}
-			GUI.Label(new Rect(a + 480, this.maxheight*0.5f - 135, 200, 30), LanguageManager.GetText("Sounds"));
-			GUISettingss.volumeFX = GUI.VerticalSlider(new Rect(a + 480, this.maxheight*0.5f - 100, 50, 220), GUISettingss.volumeFX, 1.0f, 0.0f);
+			GUI.Label(new Rect(center + 480, this.maxheight*0.5f - 135, 200, 30), LanguageManager.GetText("Sounds"));
+			GUISettingss.volumeFX = GUI.VerticalSlider(new Rect(center + 480, this.maxheight*0.5f - 100, 50, 220), GUISettingss.volumeFX, 1.0f, 0.0f);
 			if (GUISettingss.navRef == 8) {
 				GUI.enabled = true;
 			}
 			else {
 				GUI.enabled = false;
 			}
-			GUI.Label(new Rect(a + 580, this.maxheight*0.5f - 135, 200, 30), LanguageManager.GetText("Music"));
-			GUISettingss.volumeBG = GUI.VerticalSlider(new Rect(a + 580, this.maxheight*0.5f - 100, 50, 220), GUISettingss.volumeBG, 0.5f, 0.0f);
+			GUI.Label(new Rect(center + 580, this.maxheight*0.5f - 135, 200, 30), LanguageManager.GetText("Music"));
+			GUISettingss.volumeBG = GUI.VerticalSlider(new Rect(center + 580, this.maxheight*0.5f - 100, 50, 220), GUISettingss.volumeBG, 0.5f, 0.0f);
 			if ((GUISettingss.navRef == 9)&&(this.optRef == 0)) {
 				GUI.enabled = true;
 			}
 			else {
 				GUI.enabled = false;
 			}
-			GUISettingss.showInstructions = GUI.Toggle(new Rect(a + 720, this.maxheight*0.5f - 100, 200, 60), GUISettingss.showInstructions, LanguageManager.GetText("Show Instructions"));
+			GUISettingss.showInstructions = GUI.Toggle(new Rect(center + 720, this.maxheight*0.5f - 100, 200, 60), GUISettingss.showInstructions, LanguageManager.GetText("Show Instructions"));
 			if ((GUISettingss.navRef == 9)&&(this.optRef == 1)) {
 				GUI.enabled = true;
 			}
 			else {
 				GUI.enabled = false;
 			}
-			GUISettingss.classicControl = GUI.Toggle(new Rect(a + 720, this.maxheight*0.5f - 20, 200, 60), GUISettingss.classicControl, LanguageManager.GetText("Classic Controller"));
+			GUISettingss.classicControl = GUI.Toggle(new Rect(center + 720, this.maxheight*0.5f - 20, 200, 60), GUISettingss.classicControl, LanguageManager.GetText("Classic Controller"));
 			if ((GUISettingss.navRef == 9)&&(this.optRef == 2)) {
 				GUI.enabled = true;
 			}
 			else {
 				GUI.enabled = false;
 			}
-			GUISettingss.fasterRender = GUI.Toggle(new Rect(a + 720, this.maxheight*0.5f + 60, 200, 60), GUISettingss.fasterRender, LanguageManager.GetText("Faster Render"));
+			GUISettingss.fasterRender = GUI.Toggle(new Rect(center + 720, this.maxheight*0.5f + 60, 200, 60), GUISettingss.fasterRender, LanguageManager.GetText("Faster Render"));
 			GUISettingss.fastRender = GUISettingss.fasterRender;
 			GUI.enabled = true;
 		}
 		else {
 			GUI.skin = this.skinrest;
-			if (GUI.Button(new Rect(a - 860, width*0.5f - 120, 140, 60), LanguageManager.GetText("Rider"))) {
+			if (GUI.Button(new Rect(center - 860, groupHeight*0.5f - 120, 140, 60), LanguageManager.GetText("Rider"))) {
 				GUISettingss.pilot++;
-				if (GUISettingss.pilot >= Extensions.get_length(this.selPilot)) {
+				if (GUISettingss.pilot >= this.selPilot.Length) {
 					GUISettingss.pilot = 0;
 				}
 			}
-			if (GUI.Button(new Rect(a - 860, width*0.5f - 40, 140, 60), LanguageManager.GetText("Outfit"))) {
+			if (GUI.Button(new Rect(center - 860, groupHeight*0.5f - 40, 140, 60), LanguageManager.GetText("Outfit"))) {
 				GUISettingss.riderStyle++;
 				if (GUISettingss.riderStyle > 3) {
 					GUISettingss.riderStyle = 0;
 				}
 			}
-			if (GUI.Button(new Rect(a - 860, width*0.5f + 40, 140, 60), LanguageManager.GetText("Bike"))) {
+			if (GUI.Button(new Rect(center - 860, groupHeight*0.5f + 40, 140, 60), LanguageManager.GetText("Bike"))) {
 				GUISettingss.bike++;
 				if (GUISettingss.bike > 1) {
 					GUISettingss.bike = 0;
 				}
 			}
-			if (GUI.Button(new Rect(a - 860, width*0.5f + 120, 140, 60), LanguageManager.GetText("Color"))) {
+			if (GUI.Button(new Rect(center - 860, groupHeight*0.5f + 120, 140, 60), LanguageManager.GetText("Color"))) {
 				GUISettingss.bikeStyle++;
 				if (GUISettingss.bikeStyle > 4) {
 					GUISettingss.bikeStyle = 0;
 				}
 			}
 			GUI.skin = null;
-			GUI.DrawTexture(new Rect(a - 700, width*0.5f - 180, 400, 400), this.rendTexture, ScaleMode.StretchToFill, false, 0);
+			GUI.DrawTexture(new Rect(center - 700, groupHeight*0.5f - 180, 400, 400), this.rendTexture, ScaleMode.StretchToFill, false, 0);
 			GUI.skin = this.skinleft;
-			GUISettingss.trackType = GUI.SelectionGrid(new Rect(a - 240, width*0.5f - 140, 100, 60), GUISettingss.trackType, new String[] {
+			GUISettingss.trackType = GUI.SelectionGrid(new Rect(center - 240, groupHeight*0.5f - 140, 100, 60), GUISettingss.trackType, new String[] {
 				LanguageManager.GetText("Original")
 			}, 1);
 			GUI.skin = this.skincenter;
 			GUI.enabled = this.isOnlineListLoaded;
-			GUISettingss.trackType = 1 + GUI.SelectionGrid(new Rect(a - 140, width*0.5f - 140, 100, 60), GUISettingss.trackType - 1, new String[] {
+			GUISettingss.trackType = 1 + GUI.SelectionGrid(new Rect(center - 140, groupHeight*0.5f - 140, 100, 60), GUISettingss.trackType - 1, new String[] {
 				LanguageManager.GetText("Online")
 			}, 1);
 			GUI.enabled = true;
 			GUI.skin = this.skinright;
-			GUI.enabled = Extensions.get_length(GUISettingss.customTrackList) > 0;
-			GUISettingss.trackType = 2 + GUI.SelectionGrid(new Rect(a - 40, width*0.5f - 140, 100, 60), GUISettingss.trackType - 2, new String[] {
+			GUI.enabled = GUISettingss.customTrackList.Length > 0;
+			GUISettingss.trackType = 2 + GUI.SelectionGrid(new Rect(center - 40, groupHeight*0.5f - 140, 100, 60), GUISettingss.trackType - 2, new String[] {
 				LanguageManager.GetText("Custom")
 			}, 1);
 			GUI.enabled = true;
 			GUI.skin = this.skinrest;
-			GUI.Label(new Rect(a - 240, width*0.5f - 70, 180, 30), this.trackName2);
-			GUI.Label(new Rect(a - 50, width*0.5f - 70, 110, 30), this.trackAuthor);
+			GUI.Label(new Rect(center - 240, groupHeight*0.5f - 70, 180, 30), this.trackName2);
+			GUI.Label(new Rect(center - 50, groupHeight*0.5f - 70, 110, 30), this.trackAuthor);
 			if (!(this.rating <= 0) && GUISettingss.trackType == Track.ONLINE_TYPE) {
 				GUI.skin = this.emptySkin;
-				GUI.Label(new Rect(a - 128, width*0.5f - 24, 16, 16), this.stars[0]);
-				GUI.Label(new Rect(a - 112, width*0.5f - 24, 16, 16), this.stars[1]);
-				GUI.Label(new Rect(a - 96, width*0.5f - 24, 16, 16), this.stars[2]);
-				GUI.Label(new Rect(a - 80, width*0.5f - 24, 16, 16), this.stars[3]);
-				GUI.Label(new Rect(a - 64, width*0.5f - 24, 16, 16), this.stars[4]);
+				GUI.Label(new Rect(center - 128, groupHeight*0.5f - 24, 16, 16), this.stars[0]);
+				GUI.Label(new Rect(center - 112, groupHeight*0.5f - 24, 16, 16), this.stars[1]);
+				GUI.Label(new Rect(center - 96, groupHeight*0.5f - 24, 16, 16), this.stars[2]);
+				GUI.Label(new Rect(center - 80, groupHeight*0.5f - 24, 16, 16), this.stars[3]);
+				GUI.Label(new Rect(center - 64, groupHeight*0.5f - 24, 16, 16), this.stars[4]);
 			}
 			GUI.skin = null;
-			if (GUI.Button(new Rect(a - 190, width*0.5f - 5, 200, 150), this.trackImage)) {
+			if (GUI.Button(new Rect(center - 190, groupHeight*0.5f - 5, 200, 150), this.trackImage)) {
 				if (this.isImageLoaded) {
 					GUINavegation.gotoGame = true;
 				}
 			}
 			GUI.skin = this.skinImage;
-			GUI.Button(new Rect(a - 190, width*0.5f - 5, 200, 150), String.Empty);
+			GUI.Button(new Rect(center - 190, groupHeight*0.5f - 5, 200, 150), String.Empty);
 			GUI.skin = this.skinArrowLeft;
-			if (GUI.Button(new Rect(a - 250, width*0.5f - 5, 50, 150), String.Empty)) {
+			if (GUI.Button(new Rect(center - 250, groupHeight*0.5f - 5, 50, 150), String.Empty)) {
 				if (this.isImageLoaded) {
 					GUISettingss.listIndex--;
 					this.isButtonPressed = true;
@@ -1044,11 +1043,11 @@ public class GUISettingss : MonoBehaviour
 				}
 			}
 			GUI.skin = this.skinArrowRight;
-			if (GUI.Button(new Rect(a + 20, width*0.5f - 5, 50, 150), String.Empty)) {
+			if (GUI.Button(new Rect(center + 20, groupHeight*0.5f - 5, 50, 150), String.Empty)) {
 				if (this.isImageLoaded) {
 					GUISettingss.listIndex++;
 					this.isButtonPressed = true;
-					if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < Extensions.get_length(GUISettingss.trackList))) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.onlineTrackList)) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < Extensions.get_length(GUISettingss.customTrackList)))) {
+					if (((GUISettingss.trackType == Track.ORIGINAL_TYPE) && (GUISettingss.listIndex < GUISettingss.trackList.Length)) || ((GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.listIndex < GUISettingss.onlineTrackList.Length) || (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.listIndex < GUISettingss.customTrackList.Length))) {
 						this.trackSliderPos = (float)GUISettingss.listIndex;
 						this.prevTrackSliderPos = this.trackSliderPos;
 						this.StartCoroutine_Auto(this.UpdateTrackImage());
@@ -1060,14 +1059,14 @@ public class GUISettingss : MonoBehaviour
 					}
 					else {
 						if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-							GUISettingss.listIndex = Extensions.get_length(GUISettingss.trackList) - 1;
+							GUISettingss.listIndex = GUISettingss.trackList.Length - 1;
 						}
 						else {
 							if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-								GUISettingss.listIndex = Extensions.get_length(GUISettingss.onlineTrackList) - 1;
+								GUISettingss.listIndex = GUISettingss.onlineTrackList.Length - 1;
 							}
 							else {
-								GUISettingss.listIndex = Extensions.get_length(GUISettingss.customTrackList) - 1;
+								GUISettingss.listIndex = GUISettingss.customTrackList.Length - 1;
 							}
 						}
 						this.trackSliderPos = (float)GUISettingss.listIndex;
@@ -1079,41 +1078,41 @@ public class GUISettingss : MonoBehaviour
 			if (!(this.trackSliderPos <= this.trackSliderMaxPos)) {
 				this.trackSliderPos = this.trackSliderMaxPos;
 			}
-			this.trackSliderPos = GUI.HorizontalSlider(new Rect(a - 260, width*0.5f + 160, 340, 60), this.trackSliderPos, 0, this.trackSliderMaxPos);
+			this.trackSliderPos = GUI.HorizontalSlider(new Rect(center - 260, groupHeight*0.5f + 160, 340, 60), this.trackSliderPos, 0, this.trackSliderMaxPos);
 			GUI.skin = this.skinrest;
-			GUI.Label(new Rect(a + 160, width*0.5f - 130, 200, 30), LanguageManager.GetText("Landscape"));
+			GUI.Label(new Rect(center + 160, groupHeight*0.5f - 130, 200, 30), LanguageManager.GetText("Landscape"));
 			GUI.skin = this.skintop;
-			GUISettingss.selectedTerrain = GUI.SelectionGrid(new Rect(a + 160, width*0.5f - 100, 120, 60), GUISettingss.selectedTerrain, new String[] {
+			GUISettingss.selectedTerrain = GUI.SelectionGrid(new Rect(center + 160, groupHeight*0.5f - 100, 120, 60), GUISettingss.selectedTerrain, new String[] {
 				LanguageManager.GetText("Spring")
 			}, 1);
 			GUI.skin = this.skinmiddle;
-			GUISettingss.selectedTerrain = 1 + GUI.SelectionGrid(new Rect(a + 160, width*0.5f - 40, 120, 120), GUISettingss.selectedTerrain - 1, new String[] {
+			GUISettingss.selectedTerrain = 1 + GUI.SelectionGrid(new Rect(center + 160, groupHeight*0.5f - 40, 120, 120), GUISettingss.selectedTerrain - 1, new String[] {
 				LanguageManager.GetText("Summer"),
 				LanguageManager.GetText("Fall")
 			}, 1);
 			GUI.skin = this.skinbottom;
-			GUISettingss.selectedTerrain = 3 + GUI.SelectionGrid(new Rect(a + 160, width*0.5f + 80, 120, 60), GUISettingss.selectedTerrain - 3, new String[] {
+			GUISettingss.selectedTerrain = 3 + GUI.SelectionGrid(new Rect(center + 160, groupHeight*0.5f + 80, 120, 60), GUISettingss.selectedTerrain - 3, new String[] {
 				LanguageManager.GetText("Winter")
 			}, 1);
 			GUI.skin = this.skinrest;
-			GUI.Label(new Rect(a + 400, width*0.5f - 140, 200, 30), LanguageManager.GetText("Sounds Volume"));
-			GUISettingss.volumeFX = GUI.HorizontalSlider(new Rect(a + 400, width*0.5f - 110, 200, 60), GUISettingss.volumeFX, 0.0f, 1.0f);
-			GUI.Label(new Rect(a + 400, width*0.5f - 60, 200, 30), LanguageManager.GetText("Music Volume"));
-			GUISettingss.volumeBG = GUI.HorizontalSlider(new Rect(a + 400, width*0.5f - 30, 200, 60), GUISettingss.volumeBG, 0.0f, 0.5f);
-			GUISettingss.fastRender = GUI.Toggle(new Rect(a + 400, width*0.5f + 40, 250, 60), GUISettingss.fastRender, LanguageManager.GetText("Faster Render"));
-			GUISettingss.showInstructions = GUI.Toggle(new Rect(a + 400, width*0.5f + 120, 250, 60), GUISettingss.showInstructions, LanguageManager.GetText("Show Instructions"));
-			GUISettingss.showControls = GUI.Toggle(new Rect(a + 700, width*0.5f - 140, 300, 60), GUISettingss.showControls, LanguageManager.GetText("Show Controls"));
-			GUISettingss.horizControls = GUI.Toggle(new Rect(a + 700, width*0.5f - 70, 300, 60), GUISettingss.horizControls, LanguageManager.GetText("Horizontal Controls"));
-			GUISettingss.invertControls = GUI.Toggle(new Rect(a + 700, width*0.5f - 0, 300, 60), GUISettingss.invertControls, LanguageManager.GetText("Inverted Controls"));
+			GUI.Label(new Rect(center + 400, groupHeight*0.5f - 140, 200, 30), LanguageManager.GetText("Sounds Volume"));
+			GUISettingss.volumeFX = GUI.HorizontalSlider(new Rect(center + 400, groupHeight*0.5f - 110, 200, 60), GUISettingss.volumeFX, 0.0f, 1.0f);
+			GUI.Label(new Rect(center + 400, groupHeight*0.5f - 60, 200, 30), LanguageManager.GetText("Music Volume"));
+			GUISettingss.volumeBG = GUI.HorizontalSlider(new Rect(center + 400, groupHeight*0.5f - 30, 200, 60), GUISettingss.volumeBG, 0.0f, 0.5f);
+			GUISettingss.fastRender = GUI.Toggle(new Rect(center + 400, groupHeight*0.5f + 40, 250, 60), GUISettingss.fastRender, LanguageManager.GetText("Faster Render"));
+			GUISettingss.showInstructions = GUI.Toggle(new Rect(center + 400, groupHeight*0.5f + 120, 250, 60), GUISettingss.showInstructions, LanguageManager.GetText("Show Instructions"));
+			GUISettingss.showControls = GUI.Toggle(new Rect(center + 700, groupHeight*0.5f - 140, 300, 60), GUISettingss.showControls, LanguageManager.GetText("Show Controls"));
+			GUISettingss.horizControls = GUI.Toggle(new Rect(center + 700, groupHeight*0.5f - 70, 300, 60), GUISettingss.horizControls, LanguageManager.GetText("Horizontal Controls"));
+			GUISettingss.invertControls = GUI.Toggle(new Rect(center + 700, groupHeight*0.5f - 0, 300, 60), GUISettingss.invertControls, LanguageManager.GetText("Inverted Controls"));
 			if (GUISettingss.accelControl) {
 				GUI.enabled = false;
 			}
 			else {
 				GUI.enabled = true;
 			}
-			GUISettingss.analogControl = GUI.Toggle(new Rect(a + 700, width*0.5f + 70, 450, 60), GUISettingss.analogControl, LanguageManager.GetText("Analog Touch Rider Control"));
+			GUISettingss.analogControl = GUI.Toggle(new Rect(center + 700, groupHeight*0.5f + 70, 450, 60), GUISettingss.analogControl, LanguageManager.GetText("Analog Touch Rider Control"));
 			GUI.enabled = true;
-			GUISettingss.accelControl = GUI.Toggle(new Rect(a + 700, width*0.5f + 140, 450, 60), GUISettingss.accelControl, LanguageManager.GetText("Accelerometer Rider Control"));
+			GUISettingss.accelControl = GUI.Toggle(new Rect(center + 700, groupHeight*0.5f + 140, 450, 60), GUISettingss.accelControl, LanguageManager.GetText("Accelerometer Rider Control"));
 		}
 		GUI.EndGroup();
 		if (this.settingsGroup == 0) {
@@ -1184,7 +1183,7 @@ public class GUISettingss : MonoBehaviour
 	public virtual void LoadTrackList()
 	{
 		this.longOnlineTrackList = TrackRepository.Instance.LongTrackList;
-		if (UnityScript.Lang.Extensions.get_length(GUISettingss.onlineTrackList) > 0) {
+		if (GUISettingss.onlineTrackList.Length > 0) {
 			this.isOnlineListLoaded = true;
 		}
 		this.isAllLoaded = true;
@@ -1229,7 +1228,7 @@ public class GUISettingss : MonoBehaviour
 			}
 			else {
 				
-				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
+				if (this.track == null) {
 					this.track = new Track(innerTName, GUISettingss.trackType);
 				}
 				else {
@@ -1249,7 +1248,7 @@ public class GUISettingss : MonoBehaviour
 					GUISettingss.trackType = Track.ORIGINAL_TYPE;
 					GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 					innerTName = GUISettingss.trackName.Replace(" ", "_");
-					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
+					if (this.track == null) {
 						this.track = new Track(innerTName, Track.ORIGINAL_TYPE);
 					}
 					else {
@@ -1271,19 +1270,19 @@ public class GUISettingss : MonoBehaviour
 
 	public virtual void UpdateTempTrackImage()
 	{
-		string trackName = String.Empty;
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.longOnlineTrackList, null) && Extensions.get_length(this.longOnlineTrackList) > GUISettingss.listIndex) {
+		string fileName = String.Empty;
+		if (this.longOnlineTrackList != null && this.longOnlineTrackList.Length > GUISettingss.listIndex) {
 			string[] parts = this.longOnlineTrackList[GUISettingss.listIndex].Split(new char[] {
 						'|'
 				});
 			this.trackAuthor = LanguageManager.GetText("by:") + " " + parts[1].Trim();
 		}
-		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(GUISettingss.onlineTrackList, null) && Extensions.get_length(GUISettingss.onlineTrackList) > GUISettingss.listIndex) {
+		if (GUISettingss.onlineTrackList != null && GUISettingss.onlineTrackList.Length > GUISettingss.listIndex) {
 			GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 		}
 		this.FixTrackName();
-		trackName = GUISettingss.trackName.Replace(" ", "_");
-		this.track = new Track(trackName, GUISettingss.trackType);
+		fileName = GUISettingss.trackName.Replace(" ", "_");
+		this.track = new Track(fileName, GUISettingss.trackType);
 		if (this.track.LoadOfflineTrack()) {
 			UnityEngine.Object.Destroy(this.trackImage);
 			this.trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
@@ -1304,33 +1303,33 @@ public class GUISettingss : MonoBehaviour
 
 	public virtual IEnumerator UpdateTrackImage()
 	{
-		string trackName = String.Empty;
+		string fileName = String.Empty;
 		this.rating = -1;
 		if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.longOnlineTrackList, null) && Extensions.get_length(this.longOnlineTrackList) > GUISettingss.listIndex) {
+			if (this.longOnlineTrackList != null && this.longOnlineTrackList.Length > GUISettingss.listIndex) {
 				string[] parts = this.longOnlineTrackList[GUISettingss.listIndex].Split(new char[] {
 							'|'
 					});
 				this.trackAuthor = LanguageManager.GetText("by:") + " " + parts[1].Trim();
 			}
-			if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(GUISettingss.onlineTrackList, null) && Extensions.get_length(GUISettingss.onlineTrackList) > GUISettingss.listIndex) {
+			if (GUISettingss.onlineTrackList != null && GUISettingss.onlineTrackList.Length > GUISettingss.listIndex) {
 				GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 			}
-			if (GUISettingss.listIndex >= Extensions.get_length(GUISettingss.onlineTrackList) || GUISettingss.listIndex < 0) {
-				if (Extensions.get_length(GUISettingss.onlineTrackList) > 0) {
+			if (GUISettingss.listIndex >= GUISettingss.onlineTrackList.Length || GUISettingss.listIndex < 0) {
+				if (GUISettingss.onlineTrackList.Length > 0) {
 					GUISettingss.listIndex = 0;
 				}
 				else {
 					yield break;
 				}
 			}
-			trackName = GUISettingss.trackName.Replace(" ", "_");
+			fileName = GUISettingss.trackName.Replace(" ", "_");
 			this.FixTrackName();
-			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
-				this.track = new Track(trackName, GUISettingss.trackType);
+			if (this.track == null) {
+				this.track = new Track(fileName, GUISettingss.trackType);
 			}
 			else {
-				this.track.trackName = trackName;
+				this.track.trackName = fileName;
 				this.track.trackType = GUISettingss.trackType;
 			}
 			if (this.track.LoadOfflineTrack() && this.trackAuthor.Equals(LanguageManager.GetText("by:") + " " + this.track.author)) {
@@ -1350,7 +1349,7 @@ public class GUISettingss : MonoBehaviour
 				UnityEngine.Object.Destroy(this.trackImage);
 				this.trackImage = (Texture2D)UnityEngine.Object.Instantiate(this.loadingImage);
 				GUISettingss.isOnlineTrackLoaded = false;
-				this.StartCoroutine_Auto(TrackDownloader.GetInstance().DownloadTrack(trackName));
+				this.StartCoroutine_Auto(TrackDownloader.GetInstance().DownloadTrack(fileName));
 				while (!TrackDownloader.GetInstance().isTrackLoaded) {
 					if (TrackDownloader.GetInstance().errorLoading || Input.GetKeyDown(KeyCode.Mouse0)) {
 						TrackDownloader.GetInstance().errorLoading = true;
@@ -1360,7 +1359,7 @@ public class GUISettingss : MonoBehaviour
 				}
 				if (!GUISettingss.isOnlineTrackLoaded) {
 					if (!TrackDownloader.GetInstance().errorLoading) {
-						this.track = new Track(trackName, TrackDownloader.GetInstance().trackData);
+						this.track = new Track(fileName, TrackDownloader.GetInstance().trackData);
 						if (this.track.LoadOnlineTrack()) {
 							UnityEngine.Object.Destroy(this.trackImage);
 							this.trackImage = new Texture2D(200, 150, TextureFormat.ARGB32, false);
@@ -1371,7 +1370,7 @@ public class GUISettingss : MonoBehaviour
 							}
 							this.isImageLoaded = true;
 							GUISettingss.isOnlineTrackLoaded = true;
-							this.track.trackName = trackName;
+							this.track.trackName = fileName;
 							this.track.SaveOnlineTrack();
 							this.trackAuthor = LanguageManager.GetText("by:") + " " + this.track.author;
 							GUISettingss.selectedTerrain = this.track.terrainIndex;
@@ -1382,12 +1381,12 @@ public class GUISettingss : MonoBehaviour
 							GUISettingss.trackType = Track.ORIGINAL_TYPE;
 							GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 							this.trackName2 = string.Copy(GUISettingss.trackName);
-							trackName = GUISettingss.trackName.Replace(" ", "_");
-							if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
-								this.track = new Track(trackName, Track.ORIGINAL_TYPE);
+							fileName = GUISettingss.trackName.Replace(" ", "_");
+							if (this.track == null) {
+								this.track = new Track(fileName, Track.ORIGINAL_TYPE);
 							}
 							else {
-								this.track.trackName = trackName;
+								this.track.trackName = fileName;
 								this.track.trackType = Track.ORIGINAL_TYPE;
 							}
 							if (this.track.LoadTrack()) {
@@ -1414,8 +1413,8 @@ public class GUISettingss : MonoBehaviour
 		}
 		else {
 			if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-				if (GUISettingss.listIndex >= Extensions.get_length(GUISettingss.trackList) || GUISettingss.listIndex < 0) {
-					if (Extensions.get_length(GUISettingss.trackList) > 0) {
+				if (GUISettingss.listIndex >= GUISettingss.trackList.Length || GUISettingss.listIndex < 0) {
+					if (GUISettingss.trackList.Length > 0) {
 						GUISettingss.listIndex = 0;
 					}
 					else {
@@ -1423,13 +1422,13 @@ public class GUISettingss : MonoBehaviour
 					}
 				}
 				GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
-				trackName = GUISettingss.trackName.Replace(" ", "_");
+				fileName = GUISettingss.trackName.Replace(" ", "_");
 				this.trackName2 = string.Copy(GUISettingss.trackName);
-				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
-					this.track = new Track(trackName, GUISettingss.trackType);
+				if (this.track == null) {
+					this.track = new Track(fileName, GUISettingss.trackType);
 				}
 				else {
-					this.track.trackName = trackName;
+					this.track.trackName = fileName;
 					this.track.trackType = GUISettingss.trackType;
 				}
 				UnityEngine.Object.Destroy(this.trackImage);
@@ -1448,8 +1447,8 @@ public class GUISettingss : MonoBehaviour
 				}
 			}
 			else {
-				if (GUISettingss.listIndex >= Extensions.get_length(GUISettingss.customTrackList) || GUISettingss.listIndex < 0) {
-					if (Extensions.get_length(GUISettingss.customTrackList) > 0) {
+				if (GUISettingss.listIndex >= GUISettingss.customTrackList.Length || GUISettingss.listIndex < 0) {
+					if (GUISettingss.customTrackList.Length > 0) {
 						GUISettingss.listIndex = 0;
 					}
 					else {
@@ -1457,13 +1456,13 @@ public class GUISettingss : MonoBehaviour
 					}
 				}
 				GUISettingss.trackName = GUISettingss.customTrackList[GUISettingss.listIndex];
-				trackName = GUISettingss.trackName.Replace(" ", "_");
+				fileName = GUISettingss.trackName.Replace(" ", "_");
 				this.trackName2 = string.Copy(GUISettingss.trackName);
-				if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(this.track, null)) {
-					this.track = new Track(trackName, GUISettingss.trackType);
+				if (this.track == null) {
+					this.track = new Track(fileName, GUISettingss.trackType);
 				}
 				else {
-					this.track.trackName = trackName;
+					this.track.trackName = fileName;
 					this.track.trackType = GUISettingss.trackType;
 				}
 				UnityEngine.Object.Destroy(this.trackImage);
@@ -1487,17 +1486,17 @@ public class GUISettingss : MonoBehaviour
 	public virtual void UpdateTrackName()
 	{
 		if (GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.onlineTrackList != null) {
-			if (Extensions.get_length(GUISettingss.onlineTrackList) > GUISettingss.listIndex) {
+			if (GUISettingss.onlineTrackList.Length > GUISettingss.listIndex) {
 				this.trackName2 = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 			}
 		}
 		if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-			if (Extensions.get_length(GUISettingss.trackList) > GUISettingss.listIndex) {
+			if (GUISettingss.trackList.Length > GUISettingss.listIndex) {
 				this.trackName2 = GUISettingss.trackList[GUISettingss.listIndex];
 			}
 		}
 		if (GUISettingss.trackType == Track.CUSTOM_TYPE && GUISettingss.customTrackList != null) {
-			if (Extensions.get_length(GUISettingss.customTrackList) > GUISettingss.listIndex) {
+			if (GUISettingss.customTrackList.Length > GUISettingss.listIndex) {
 				this.trackName2 = GUISettingss.customTrackList[GUISettingss.listIndex];
 			}
 		}
@@ -1537,21 +1536,21 @@ public class GUISettingss : MonoBehaviour
 
 	public virtual void GetIndexFromName()
 	{
-		string[] arr = null;
+		string[] searchList = null;
 		if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
-			arr = GUISettingss.trackList;
+			searchList = GUISettingss.trackList;
 		}
 		else {
 			if (GUISettingss.trackType == Track.ONLINE_TYPE) {
-				arr = GUISettingss.onlineTrackList;
+				searchList = GUISettingss.onlineTrackList;
 			}
 			else {
-				arr = GUISettingss.customTrackList;
+				searchList = GUISettingss.customTrackList;
 			}
 		}
 		GUISettingss.listIndex = 0;
-		for (int i = 0; i < Extensions.get_length(arr); i++) {
-			if (arr[i].Equals(GUISettingss.trackName)) {
+		for (int i = 0; i < searchList.Length; i++) {
+			if (searchList[i].Equals(GUISettingss.trackName)) {
 				GUISettingss.listIndex = i;
 				break;
 			}

@@ -7,7 +7,7 @@ public class GhostControl : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.RaycastHit hit;
 	
-		if(UnityEngine.Physics.Raycast(transform.position, UnityEngine.Vector3.up, out hit) && hit.transform.parent && ((hit.transform.parent.gameObject as UnityEngine.GameObject) as UnityEngine.GameObject).name == "ColliderContainer")
+		if(UnityEngine.Physics.Raycast(transform.position, UnityEngine.Vector3.up, out hit) && hit.transform.parent && hit.transform.parent.gameObject.name == "ColliderContainer")
 		{
 			GUISettingss.isGhostByke = false;
 			UnityEngine.Object.Destroy(this.gameObject);

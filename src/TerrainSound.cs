@@ -6,10 +6,10 @@ public class TerrainSound : MonoBehaviour
 {
     public virtual void OnCollisionEnter(Collision collision)
     {
-        if (((UnityEngine.Object)collision.gameObject).name.IndexOf("Wheel") != -1)
+        if (collision.gameObject.name.IndexOf("Wheel") != -1)
         {
-            ((Component)this).audio.pitch = UnityEngine.Random.Range(0.7f, 0.85f);
-            ((Component)this).audio.PlayOneShot(terrainSound, GUISettingss.volumeFX);
+            audio.pitch = UnityEngine.Random.Range(0.7f, 0.85f);
+            audio.PlayOneShot(terrainSound, GUISettingss.volumeFX);
         }
     }
     public AudioClip terrainSound;
