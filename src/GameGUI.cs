@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using UnityScript.Lang;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -144,7 +142,7 @@ public class GameGUI : MonoBehaviour
 		{
 			this.rated = false;
 			this.navRef = 15;
-			if (RuntimeServices.op_Member(GUISettingss.trackName, GUISettingss.ratedTracks))
+			if (GUISettingss.ratedTracks != null && ((IList)GUISettingss.ratedTracks).Contains(GUISettingss.trackName))
 			{
 				this.rated = true;
 				this.navRef = 1;
@@ -159,13 +157,12 @@ public class GameGUI : MonoBehaviour
 		this.isInstructionsGone = !GUISettingss.showInstructions;
 		this.isTimeBeaten = false;
 		this.loadErrorRect = new Rect((Camera.main.pixelWidth * 0.5f) - 125, (Camera.main.pixelHeight * 0.5f) - 85, 250, 170);
-		GameGUI gui = this;
 		bool windowsPlatform = Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer;
 		if (!windowsPlatform)
 		{
 			windowsPlatform = Application.platform == UnityEngine.RuntimePlatform.WindowsEditor;
 		}
-		gui.isWindows = windowsPlatform;
+		this.isWindows = windowsPlatform;
 		this.facebook = false;
 		this.twitter = false;
 		this.gamecenter = false;
@@ -380,7 +377,7 @@ public class GameGUI : MonoBehaviour
 	
 	public virtual   void  OnGUI()
 	{
-		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis((float)0, new Vector3((float)0, (float)1, (float)0)), new Vector3(((float)Screen.width / (1f * GUISettingss.widthLimit)), ((float)Screen.width) / GUISettingss.widthLimit, (float)1));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(((float)Screen.width / (1f * GUISettingss.widthLimit)), ((float)Screen.width) / GUISettingss.widthLimit, 1));
 		this.maxwidth = GUISettingss.widthLimit;
 		this.maxheight = GUISettingss.widthLimit * Screen.height / Screen.width;
 		if (GUISettingss.isTrackOfNewVersion)
@@ -390,10 +387,10 @@ public class GameGUI : MonoBehaviour
 			return;
 		}
 		GUI.skin = this.normalSkin;
-		GUI.Label(new Rect(10, this.maxheight - 25, 200, 20), RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("Time:"), " "), this.FormatTime(this.timer)), this.timerStyle);
+		GUI.Label(new Rect(10, this.maxheight - 25, 200, 20), LanguageManager.GetText("Time:") + " " + this.FormatTime(this.timer), this.timerStyle);
 		if (!(this.bestTime >= 6000))
 		{
-			GUI.Label(new Rect(this.maxwidth - 260, this.maxheight - 25, 250, 20), RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("Best:"), " "), this.FormatTime(this.bestTime)), this.timerStyle2);
+			GUI.Label(new Rect(this.maxwidth - 260, this.maxheight - 25, 250, 20), LanguageManager.GetText("Best:") + " " + this.FormatTime(this.bestTime), this.timerStyle2);
 		}
 		GUI.Label(new Rect((this.maxwidth * 0.5f) - 300, this.maxheight - 25, 600, 20), LanguageManager.GetText(this.titlestate), this.trackStyle);
 		if (!this.isInstructionsGone)
@@ -584,7 +581,7 @@ public class GameGUI : MonoBehaviour
 		string rankName = string.Empty;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			rankName = ((((GUISettingss.trackTimeList[i]) as string).Split(new char[]{'|'}))[0] as string);
+			rankName = ((GUISettingss.trackTimeList[i] as string).Split(new char[]{'|'}))[0];
 			if (rankName.Equals(GUISettingss.trackName))
 			{
 				return true;
@@ -613,7 +610,7 @@ public class GameGUI : MonoBehaviour
 		{
 			for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 			{
-				rankName = ((((GUISettingss.trackTimeList[i]) as string).Split(new char[]{'|'}))[0] as string);
+				rankName = ((GUISettingss.trackTimeList[i] as string).Split(new char[]{'|'}))[0];
 				if (rankName.Equals(GUISettingss.trackList[j]))
 				{
 					_completed++;
@@ -631,7 +628,7 @@ public class GameGUI : MonoBehaviour
 		{
 			for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 			{
-				rankName = ((((GUISettingss.trackTimeList[i]) as string).Split(new char[]{'|'}))[0] as string);
+				rankName = ((GUISettingss.trackTimeList[i] as string).Split(new char[]{'|'}))[0];
 				if (rankName.Equals(GUISettingss.onlineTrackList[j]))
 				{
 					_completed++;
@@ -666,7 +663,7 @@ public class GameGUI : MonoBehaviour
 	
 	public virtual   string DisplayMessage()
 	{
-		return this.isTimeBeaten?RuntimeServices.op_Addition(RuntimeServices.op_Addition(LanguageManager.GetText("Best Time"), " "), this.FormatTime(this.timer)):RuntimeServices.op_Addition(LanguageManager.GetText("Track Completed"), this.bestonline);
+		return this.isTimeBeaten?LanguageManager.GetText("Best Time") + " " + this.FormatTime(this.timer):LanguageManager.GetText("Track Completed") + this.bestonline;
 	}
 	
 	public virtual   float GetTrackTime()
@@ -675,7 +672,7 @@ public class GameGUI : MonoBehaviour
 		this.iter = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			rankName = ((((GUISettingss.trackTimeList[i]) as string).Split(new char[]{'|'}))[0] as string);
+			rankName = ((GUISettingss.trackTimeList[i] as string).Split(new char[]{'|'}))[0];
 			if (rankName.Equals(GUISettingss.trackName))
 			{
 				this.iter = i;
@@ -693,13 +690,13 @@ public class GameGUI : MonoBehaviour
 			if (!(this.timer >= this.bestTime))
 			{
 				this.bestTime = this.timer;
-				GUISettingss.trackTimeList[this.iter] = RuntimeServices.op_Addition(RuntimeServices.op_Addition(GUISettingss.trackName, "|"), this.timer.ToString());
+				GUISettingss.trackTimeList[this.iter] = GUISettingss.trackName + "|" + this.timer.ToString();
 				this.isTimeBeaten = true;
 			}
 			if (GUISettingss.trackType != Track.CUSTOM_TYPE)
 			{
-				string hash = Md5.Md5Sum(RuntimeServices.op_Addition(this.timer.ToString(), "HASH_SALT_PLACEHOLDER"));
-				WWW gettime = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://www.game-server.example/Motorbike/GetTime.php?Track=", GUISettingss.trackName.Replace(" ", "_")), "&Time="), this.timer), "&Hash="), hash));
+				string hash = Md5.Md5Sum(this.timer.ToString() + "HASH_SALT_PLACEHOLDER");
+				WWW gettime = new WWW("http://www.game-server.example/Motorbike/GetTime.php?Track=" + GUISettingss.trackName.Replace(" ", "_") + "&Time=" + this.timer + "&Hash=" + hash);
 				yield return gettime;
 				if (gettime.error != null)
 				{
@@ -707,16 +704,16 @@ public class GameGUI : MonoBehaviour
 				}
 				else
 				{
-					this.bestonline = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("\n\n", LanguageManager.GetText("All Players Best:")), " "), this.FormatTime(UnityBuiltins.parseFloat(gettime.text)));
+					this.bestonline = "\n\n" + LanguageManager.GetText("All Players Best:") + " " + this.FormatTime(UnityBuiltins.parseFloat(gettime.text));
 				}
 			}
 			string strTimes = string.Empty;
 			for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 			{
-				strTimes = RuntimeServices.op_Addition(strTimes, GUISettingss.trackTimeList[i]);
+				strTimes = strTimes + GUISettingss.trackTimeList[i];
 				if (i < (GUISettingss.trackTimeList.length - 1))
 				{
-					strTimes = RuntimeServices.op_Addition(strTimes, "　");
+					strTimes = strTimes + "　";
 				}
 			}
 			PlayerPrefs.SetString("TrackTimes", strTimes);
@@ -733,8 +730,8 @@ public class GameGUI : MonoBehaviour
 	public virtual   IEnumerator GetRating()
 	{
 		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(RuntimeServices.op_Addition(Track, "HASH_SALT_PLACEHOLDER"));
-		WWW getrating = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://www.game-server.example/Motorbike/GetRating.php?Track=", Track), "&Hash="), hash));
+		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.game-server.example/Motorbike/GetRating.php?Track=" + Track + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
@@ -750,8 +747,8 @@ public class GameGUI : MonoBehaviour
 	public virtual   IEnumerator SetRating( int myRating )
 	{
 		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(RuntimeServices.op_Addition(Track, "HASH_SALT_PLACEHOLDER"));
-		WWW getrating = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://www.game-server.example/Motorbike/SetRating.php?Track=", Track), "&Rating="), myRating), "&Hash="), hash));
+		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.game-server.example/Motorbike/SetRating.php?Track=" + Track + "&Rating=" + myRating + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{

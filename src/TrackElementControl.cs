@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityScript.Lang;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class TrackElementControl : MonoBehaviour
@@ -149,22 +148,16 @@ public class TrackElementControl : MonoBehaviour
 		if (isConnecting) {
 			if (myTransform.parent == null) {
 				childGO = myTransform.Find ("Ex-Bridge_Out").gameObject;
-				float z;
-				z = myTransform.position.x + circleDistanceMin;
-				Vector3 pos;
-				pos = childGO.transform.position;
-				pos.x = z;
+				Vector3 pos = childGO.transform.position;
+				pos.x = myTransform.position.x + circleDistanceMin;
 				childGO.transform.position = pos;
 			} else {
 				parentGO = myTransform.parent.gameObject;
 				isSelected = false;
 				isFirstRelease = false;
 				if (innerCube) {
-					int a;
-					a = 0;
-					Color color;
-					color = innerCube.renderer.material.color;
-					color.a = a;
+					Color color = innerCube.renderer.material.color;
+					color.a = 0;
 					innerCube.renderer.material.color = color;
 				}
 			}
@@ -215,11 +208,8 @@ public class TrackElementControl : MonoBehaviour
 				innerCube = null;
 			}
 			if (innerCube) {
-				int a;
-				a = 0;
-				Color color;
-				color = innerCube.renderer.material.color;
-				color.a = a;
+				Color color = innerCube.renderer.material.color;
+				color.a = 0;
 				innerCube.renderer.material.color = color;
 			}
 		} else {
@@ -269,12 +259,8 @@ public class TrackElementControl : MonoBehaviour
 				} else {
 					isInList = false;
 					if (isSelected) {
-						IEnumerator enumerator;
-						enumerator = UnityRuntimeServices.GetEnumerator (GUISettingss.selectedObjects);
-						object iterationValue;
-						while (enumerator.MoveNext ())
-							if (!RuntimeServices.EqualityOperator (iterationValue = enumerator.Current, null) && (((iterationValue as GameObject))
-							.name == gameObject.name)) {
+						foreach (object selected in GUISettingss.selectedObjects)
+							if ((selected as GameObject) != null && (selected as GameObject).name == gameObject.name) {
 								isInList = true;
 								break;
 							}
@@ -282,11 +268,8 @@ public class TrackElementControl : MonoBehaviour
 							isSelected = false;
 							myTransform.parent = null;
 							if (innerCube != null) {
-								float a;
-								a = 0;
-								Color color;
-								color = innerCube.renderer.material.color;
-								color.a = a;
+								Color color = innerCube.renderer.material.color;
+								color.a = 0;
 								innerCube.renderer.material.color = color;
 							}
 						}
@@ -306,11 +289,8 @@ public class TrackElementControl : MonoBehaviour
 				return;
 
 		if (canRotatePiece && canRotate) {
-			float a;
-			a = origRot.eulerAngles.z - deltaAngle;
-			Vector3 value;
-			value = origRot.eulerAngles;
-			value.z = a;
+			Vector3 value = origRot.eulerAngles;
+			value.z = origRot.eulerAngles.z - deltaAngle;
 			origRot.eulerAngles = value;
 			myTransform.rotation = origRot;
 			if (!isForeverDynamic)
@@ -325,11 +305,8 @@ public class TrackElementControl : MonoBehaviour
 			if (!isForeverDynamic) {
 				innerBase.localScale = innerBase.localScale * 0.5f;
 				if (needsReadjust) {
-					float x;
-					x = innerBase.localPosition.x - 0.4f;
-					Vector3 value;
-					value = innerBase.localPosition;
-					value.x = x;
+					Vector3 value = innerBase.localPosition;
+					value.x = innerBase.localPosition.x - 0.4f;
 					innerBase.localPosition = value;
 				}
 			}
@@ -340,11 +317,8 @@ public class TrackElementControl : MonoBehaviour
 			if (!isForeverDynamic) {
 				innerBase.localScale = innerBase.localScale * 2;
 				if (needsReadjust) {
-					float x;
-					x = innerBase.localPosition.x + 0.4f;
-					Vector3 value;
-					value = innerBase.localPosition;
-					value.x = x;
+					Vector3 value = innerBase.localPosition;
+					value.x = innerBase.localPosition.x + 0.4f;
 					innerBase.localPosition = value;
 				}
 			}
@@ -382,18 +356,12 @@ public class TrackElementControl : MonoBehaviour
 			foundChild.renderer.enabled = !isDynamic;
 			if (gameObject.name.Contains ("Bridge")) {
 				if (isDynamic) {
-					float scaleY;
-					scaleY = 0.1f;
-					Vector3 scale;
-					scale = foundChild.localScale;
-					scale.y = scaleY;
+					Vector3 scale = foundChild.localScale;
+					scale.y = 0.1f;
 					foundChild.localScale = scale;
 				} else {
-					int scaleY;
-					scaleY = 200;
-					Vector3 scale;
-					scale = foundChild.localScale;
-					scale.y = scaleY;
+					Vector3 scale = foundChild.localScale;
+					scale.y = 200;
 					foundChild.localScale = scale;
 				}
 
@@ -401,18 +369,12 @@ public class TrackElementControl : MonoBehaviour
 				foundChild.Find ("Column").renderer.enabled = !isDynamic;
 				foundChild.rotation = anchorRotations;
 				if (isDynamic) {
-					float scaleY;
-					scaleY = 0.1f;
-					Vector3 scale;
-					scale = foundChild.Find ("Column").localScale;
-					scale.y = scaleY;
+					Vector3 scale = foundChild.Find ("Column").localScale;
+					scale.y = 0.1f;
 					foundChild.Find ("Column").localScale = scale;
 				} else {
-					int scaleY;
-					scaleY = 200;
-					Vector3 scale;
-					scale = foundChild.Find ("Column").localScale;
-					scale.y = scaleY;
+					Vector3 scale = foundChild.Find ("Column").localScale;
+					scale.y = 200;
 					foundChild.Find ("Column").localScale = scale;
 				}
 
@@ -461,11 +423,8 @@ public class TrackElementControl : MonoBehaviour
 						screenSpace.z)) -
 				myTransform.position);
 			isSelected = true;
-			float a;
-			a = 0.7f;
-			Color color;
-			color = innerCube.renderer.material.color;
-			color.a = a;
+			Color color = innerCube.renderer.material.color;
+			color.a = 0.7f;
 			innerCube.renderer.material.color = color;
 			if (!InputManager.GetButton ("B", 1))
 				GUISettingss.selectedObjects.Clear ();
@@ -475,13 +434,9 @@ public class TrackElementControl : MonoBehaviour
 			index = 0;
 			bool found;
 			found = false;
-			IEnumerator enumerator;
-			enumerator = UnityRuntimeServices.GetEnumerator (GUISettingss.selectedObjects);
-			object iterationValue;
-			while (enumerator.MoveNext ()) {
-				iterationValue = enumerator.Current;
-				if (((iterationValue as GameObject))
-				.name == gameObject.name) {
+			if (GUISettingss.selectedObjects != null)
+			foreach (object selected in GUISettingss.selectedObjects) {
+				if ((selected as GameObject).name == gameObject.name) {
 					found = true;
 					break;
 				}
@@ -489,11 +444,8 @@ public class TrackElementControl : MonoBehaviour
 			}
 			if (found) {
 				isSelected = false;
-				int a;
-				a = 0;
-				Color color;
-				color = innerCube.renderer.material.color;
-				color.a = a;
+				Color color = innerCube.renderer.material.color;
+				color.a = 0;
 				innerCube.renderer.material.color = color;
 				GUISettingss.selectedObjects.RemoveAt (index);
 			}
@@ -555,50 +507,32 @@ public class TrackElementControl : MonoBehaviour
 					offsetVect);
 			pointVect.z = 0;
 			if (((pointVect.y <= GUISettingss.maxCubeHeight) && (pointVect.y >= 0)) || ((pointVect.y >= -GUISettingss.maxCubeHeight) && (pointVect.y < 0))) {
-				float posY;
-				posY = pointVect.y;
-				Vector3 position;
-				position = myTransform.position;
-				position.y = posY;
+				Vector3 position = myTransform.position;
+				position.y = pointVect.y;
 				myTransform.position = position;
 			} else if ((pointVect.y > GUISettingss.maxCubeHeight) && (pointVect.y >= 0)) {
-				float posY;
-				posY = GUISettingss.maxCubeHeight;
-				Vector3 position;
-				position = myTransform.position;
-				position.y = posY;
+				Vector3 position = myTransform.position;
+				position.y = GUISettingss.maxCubeHeight;
 				myTransform.position = position;
 				pointVect.y = GUISettingss.maxCubeHeight;
 			} else if ((pointVect.y < -GUISettingss.maxCubeHeight) && (pointVect.y < 0)) {
-				float posY;
-				posY = -GUISettingss.maxCubeHeight;
-				Vector3 position;
-				position = myTransform.position;
-				position.y = posY;
+				Vector3 position = myTransform.position;
+				position.y = -GUISettingss.maxCubeHeight;
 				myTransform.position = position;
 				pointVect.y = -GUISettingss.maxCubeHeight;
 			}
 			if (((pointVect.x <= GUISettingss.limCamPosX - 1) && (pointVect.x >= 0)) || ((pointVect.x >= -GUISettingss.limCamPosX + 1) && (pointVect.x < 0))) {
-				float posX;
-				posX = pointVect.x;
-				Vector3 position;
-				position = myTransform.position;
-				position.x = posX;
+				Vector3 position = myTransform.position;
+				position.x = pointVect.x;
 				myTransform.position = position;
 			} else if ((pointVect.x > GUISettingss.limCamPosX - 1) && (pointVect.x >= 0)) {
-				float posX;
-				posX = GUISettingss.limCamPosX - 1;
-				Vector3 position;
-				position = myTransform.position;
-				position.x = posX;
+				Vector3 position = myTransform.position;
+				position.x = GUISettingss.limCamPosX - 1;
 				myTransform.position = position;
 				pointVect.x = GUISettingss.limCamPosX - 1;
 			} else if ((pointVect.x < -GUISettingss.limCamPosX + 1) && (pointVect.x < 0)) {
-				float posX;
-				posX = -GUISettingss.limCamPosX + 1;
-				Vector3 position;
-				position = myTransform.position;
-				position.x = posX;
+				Vector3 position = myTransform.position;
+				position.x = -GUISettingss.limCamPosX + 1;
 				myTransform.position = position;
 				pointVect.x = -GUISettingss.limCamPosX + 1;
 			}
@@ -609,17 +543,11 @@ public class TrackElementControl : MonoBehaviour
 							myTransform.position.x - GUISettingss.currentTrackPoints [i].x) <= GUISettingss.deltaObjectPos) {
 						myTransform.position = GUISettingss.currentTrackPoints [i];
 						if (myTransform.position.y < pointVect.y) {
-							float posY;
-							posY = pointVect.y;
-							Vector3 position;
-							position = myTransform.position;
-							position.y = posY;
+							Vector3 position = myTransform.position;
+							position.y = pointVect.y;
 							myTransform.position = position;
-							float posX;
-							posX = pointVect.x;
-							Vector3 positionX;
-							positionX = myTransform.position;
-							positionX.x = posX;
+							Vector3 positionX = myTransform.position;
+							positionX.x = pointVect.x;
 							myTransform.position = positionX;
 							myTransform.rotation = origRot;
 							isOnAir = true;
@@ -633,11 +561,8 @@ public class TrackElementControl : MonoBehaviour
 							GUISettingss.currentTrackPoints [i + 1].x -
 							GUISettingss.currentTrackPoints [i - 1].x));
 							returnY = 57.29578f * Mathf.Atan (-distance);
-							float angleZ;
-							angleZ = -returnY;
-							Vector3 euler;
-							euler = myTransform.eulerAngles;
-							euler.z = angleZ;
+							Vector3 euler = myTransform.eulerAngles;
+							euler.z = -returnY;
 							myTransform.eulerAngles = euler;
 							canRotate = false;
 						}
@@ -647,7 +572,6 @@ public class TrackElementControl : MonoBehaviour
 					}
 
 				if (isConnecting) {
-					if (!RuntimeServices.EqualityOperator (vectDist, null))
 						if (vectDist.magnitude > 0)
 							if (Physics.Raycast (
 								casters [0].position,
@@ -707,25 +631,17 @@ public class TrackElementControl : MonoBehaviour
 					if (only45) {
 						if (!(myTransform.rotation.eulerAngles.z > 180)) {
 							if (!(myTransform.rotation.eulerAngles.z <= 46)) {
-								float angleZ;
-								angleZ = 45f;
-								Quaternion rotation;
-								rotation = myTransform.rotation;
-								Vector3 euler;
-								euler = rotation.eulerAngles;
-								euler.z = angleZ;
+								Quaternion rotation = myTransform.rotation;
+								Vector3 euler = rotation.eulerAngles;
+								euler.z = 45f;
 								rotation.eulerAngles = euler;
 								myTransform.rotation = rotation;
 								innerBase.rotation = anchorRotations;
 							}
 						} else if (!(myTransform.rotation.eulerAngles.z >= 314)) {
-							float angleZ;
-							angleZ = 315f;
-							Quaternion rotation;
-							rotation = myTransform.rotation;
-							Vector3 euler;
-							euler = rotation.eulerAngles;
-							euler.z = angleZ;
+							Quaternion rotation = myTransform.rotation;
+							Vector3 euler = rotation.eulerAngles;
+							euler.z = 315f;
 							rotation.eulerAngles = euler;
 							myTransform.rotation = rotation;
 							innerBase.rotation = anchorRotations;
@@ -735,13 +651,7 @@ public class TrackElementControl : MonoBehaviour
 					firstChosen = false;
 					if (nearColliders.Length > 0) {
 						nearestTransform = null;
-						int i;
-						i = 0;
-						Collider[] colliders;
-						colliders = nearColliders;
-						int count;
-						count = colliders.Length;
-						for (; i < count; i++)
+						for (int i = 0; i < nearColliders.Length; i++)
 							if (!firstChosen) {
 								TrackElementControl tc;
 								tc = (
@@ -768,18 +678,12 @@ public class TrackElementControl : MonoBehaviour
 						remainder = origRot.eulerAngles.z % 22.5f;
 						if (remainder > 0) {
 							if (remainder < 11) {
-								float angleZ;
-								angleZ = origRot.eulerAngles.z - remainder;
-								Vector3 euler;
-								euler = origRot.eulerAngles;
-								euler.z = angleZ;
+								Vector3 euler = origRot.eulerAngles;
+								euler.z = origRot.eulerAngles.z - remainder;
 								origRot.eulerAngles = euler;
 							} else {
-								float angleZ;
-								angleZ = origRot.eulerAngles.z + (22.5f - remainder);
-								Vector3 euler;
-								euler = origRot.eulerAngles;
-								euler.z = angleZ;
+								Vector3 euler = origRot.eulerAngles;
+								euler.z = origRot.eulerAngles.z + (22.5f - remainder);
 								origRot.eulerAngles = euler;
 							}
 							myTransform.rotation = origRot;
@@ -884,13 +788,7 @@ public class TrackElementControl : MonoBehaviour
 	public virtual void DestroyMe ()
     {
 		for (int i = GUISettingss.selectedObjects.length - 1; i >= 0; i--) {
-			object selectedObject;
-			selectedObject = GUISettingss.selectedObjects [i];
-			if (!(selectedObject is UnityEngine.Object)) {
-				selectedObject = RuntimeServices.Coerce (selectedObject,
-						typeof(UnityEngine.Object));
-			}
-			UnityEngine.Object.Destroy (selectedObject as UnityEngine.Object);
+			UnityEngine.Object.Destroy ((UnityEngine.Object)GUISettingss.selectedObjects [i]);
 		}
 		GUISettingss.selectedObjects.Clear ();
 	}
@@ -922,48 +820,30 @@ public class TrackElementControl : MonoBehaviour
 		remainderY = myTransform.localPosition.y % scale;
 		if (remainderX != 0)
 			if (Mathf.Abs (remainderX) < (scale * 0.5f)) {
-				float x;
-				x = myTransform.localPosition.x - remainderX;
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.x = x;
+				Vector3 value = myTransform.localPosition;
+				value.x = myTransform.localPosition.x - remainderX;
 				myTransform.localPosition = value;
 			} else if (myTransform.localPosition.x < 0) {
-				float x;
-				x = myTransform.localPosition.x - (scale + remainderX);
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.x = x;
+				Vector3 value = myTransform.localPosition;
+				value.x = myTransform.localPosition.x - (scale + remainderX);
 				myTransform.localPosition = value;
 			} else {
-				float x;
-				x = myTransform.localPosition.x + (scale - remainderX);
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.x = x;
+				Vector3 value = myTransform.localPosition;
+				value.x = myTransform.localPosition.x + (scale - remainderX);
 				myTransform.localPosition = value;
 			}
 		if (remainderY != 0)
 			if (Mathf.Abs (remainderY) < (scale * 0.5f)) {
-				float y;
-				y = myTransform.localPosition.y - remainderY;
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.y = y;
+				Vector3 value = myTransform.localPosition;
+				value.y = myTransform.localPosition.y - remainderY;
 				myTransform.localPosition = value;
 			} else if (myTransform.localPosition.y < 0) {
-				float y;
-				y = myTransform.localPosition.y - (scale + remainderY);
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.y = y;
+				Vector3 value = myTransform.localPosition;
+				value.y = myTransform.localPosition.y - (scale + remainderY);
 				myTransform.localPosition = value;
 			} else {
-				float y;
-				y = myTransform.localPosition.y + (scale - remainderY);
-				Vector3 value;
-				value = myTransform.localPosition;
-				value.y = y;
+				Vector3 value = myTransform.localPosition;
+				value.y = myTransform.localPosition.y + (scale - remainderY);
 				myTransform.localPosition = value;
 			}
 	}

@@ -34,8 +34,7 @@ public class TreadmillHelper : MonoBehaviour {
 			{
 				if(collision.gameObject.layer == 11)
 				{
-					string objectName;
-					objectName = collision.gameObject.name;
+					string objectName = collision.gameObject.name;
 					if(objectName.Contains("TORSO") || objectName.Contains("TRIAL") || objectName.Contains("DER") 
 	                    || objectName.Contains("IZQ") || objectName.Contains("CADE") || objectName.Contains("CABE")
 						|| objectName.Contains("Wheel")) collision.rigidbody.AddForceAtPosition(-myTransform.right * torqueForce , collision.contacts[0].point);

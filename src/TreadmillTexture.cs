@@ -17,7 +17,7 @@ public class TreadmillTexture : MonoBehaviour {
 		myRenderer = renderer;
 		offsetVect = Vector2.zero;
 		isInGame = Application.loadedLevelName.Equals("Game");
-		myAudio = ((transform.Find("Rodillo 2") as Transform).gameObject.GetComponent(typeof(AudioSource)) as AudioSource);
+		myAudio = (transform.Find("Rodillo 2").gameObject.GetComponent(typeof(AudioSource)) as AudioSource);
 	}
 
 	public virtual void Update ()
