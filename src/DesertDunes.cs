@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
@@ -114,7 +111,7 @@ public class DesertDunes : MonoBehaviour
 		origVal1 = baseSideOffset;
 		origVal2 = sideOffset;
 		origBaseOffset = baseSideOffset + 1;
-		myTrackObj = ((Transform)transform.Find("Collider")).gameObject;
+		myTrackObj = transform.Find("Collider").gameObject;
 		base.gameObject.AddComponent(typeof(MeshFilter));
 		base.gameObject.AddComponent("MeshRenderer");
 		myTrackObj.AddComponent(typeof(MeshFilter));
@@ -160,18 +157,10 @@ public class DesertDunes : MonoBehaviour
 			isActive = false;
 			((MeshFilter)GetComponent(typeof(MeshFilter))).mesh.Clear();
 			((MeshFilter)myTrackObj.GetComponent(typeof(MeshFilter))).mesh.Clear();
-			UnityEngine.Object.Destroy(((Component)myColliderObj).gameObject);
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(plantsArr);
-			while (enumerator.MoveNext())
+			UnityEngine.Object.Destroy(myColliderObj.gameObject);
+			foreach (Transform plant in plantsArr)
 			{
-				object current = enumerator.Current;
-				if (!(current is Transform))
-				{
-					current = RuntimeServices.Coerce(current, typeof(Transform));
-				}
-				Transform plant = (Transform)current;
-				UnityEngine.Object.Destroy(((Component)plant).gameObject);
-				UnityRuntimeServices.Update(enumerator, plant);
+				UnityEngine.Object.Destroy(plant.gameObject);
 			}
 			if (plantsArr != null)
 			{
@@ -459,8 +448,8 @@ public class DesertDunes : MonoBehaviour
 		mesh.vertices = myMeshVertices;
 		mesh.triangles = triangles;
 		mesh.uv = uvs;
-		((Renderer)GetComponent<Renderer>()).material = MeshMaterial;
-		((Renderer)GetComponent<Renderer>()).castShadows = false;
+		GetComponent<Renderer>().material = MeshMaterial;
+		GetComponent<Renderer>().castShadows = false;
 		mesh.RecalculateNormals();
 		mesh.RecalculateBounds();
 		mesh.Optimize();
@@ -510,16 +499,9 @@ public class DesertDunes : MonoBehaviour
 				}
 				Vector3 position = myMeshVertices[plantCol * arrayLength + plantRow];
 				bool tooClose = false;
-				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(plantsArr);
-				while (enumerator.MoveNext())
+				foreach (Transform existing in plantsArr)
 				{
-					object current = enumerator.Current;
-					if (!(current is Transform))
-					{
-						current = RuntimeServices.Coerce(current, typeof(Transform));
-					}
-					Transform existing = (Transform)current;
-					if (!((((Component)existing).transform.localPosition - position).magnitude >= 500f))
+					if (!((existing.transform.localPosition - position).magnitude >= 500f))
 					{
 						tooClose = true;
 					}
@@ -596,7 +578,7 @@ public class DesertDunes : MonoBehaviour
 		float angle = default(float);
 		float length = default(float);
 		myColliderObj = new GameObject("ColliderContainer").transform;
-		myColliderObj.parent = ((Component)this).transform.parent;
+		myColliderObj.parent = transform.parent;
 		myColliderObj.position = Vector3.zero;
 		for (int i = myColliderOffset - 1; i < arrayLength - myColliderOffset + 1; i++)
 		{
@@ -609,11 +591,11 @@ public class DesertDunes : MonoBehaviour
 			segment = start + segment * 0.5f;
 			intCubeCol = (GameObject)UnityEngine.Object.Instantiate(cubeCol, segment, Quaternion.Euler(0f, 0f, angle));
 			intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up * 12.5f;
-			intCubeCol.transform.parent = ((Component)myColliderObj).transform;
+			intCubeCol.transform.parent = myColliderObj.transform;
 			Vector3 scale = intCubeCol.transform.localScale;
 			scale.x = length;
 			intCubeCol.transform.localScale = scale;
-			((Collider)(BoxCollider)intCubeCol.GetComponent(typeof(BoxCollider))).material = physMaterial;
+			((BoxCollider)intCubeCol.GetComponent(typeof(BoxCollider))).material = physMaterial;
 		}
 	}
 
@@ -677,9 +659,9 @@ public class DesertDunes : MonoBehaviour
 		mesh.RecalculateBounds();
 		((MeshFilter)collider2.AddComponent(typeof(MeshFilter))).mesh = mesh;
 		MeshRenderer meshRenderer = (MeshRenderer)collider2.AddComponent(typeof(MeshRenderer));
-		((Renderer)meshRenderer).material = MeshMaterial;
-		((Renderer)meshRenderer).castShadows = false;
-		((Renderer)meshRenderer).receiveShadows = false;
+		meshRenderer.material = MeshMaterial;
+		meshRenderer.castShadows = false;
+		meshRenderer.receiveShadows = false;
 	}
 
 	public virtual void Main()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
@@ -72,7 +71,7 @@ public class MountainPath : MonoBehaviour
 	public virtual void Init()
 	{
 		plantsArr = new Array();
-		myTrackObj = ((Transform)transform.Find("Collider")).gameObject;
+		myTrackObj = transform.Find("Collider").gameObject;
 		myTrackObj.AddComponent(typeof(MeshFilter));
 		gameObject.AddComponent(typeof(MeshFilter));
 		gameObject.AddComponent("MeshRenderer");
@@ -82,11 +81,11 @@ public class MountainPath : MonoBehaviour
 
 	public virtual void ActivateTerrain()
 	{
-		if ((bool)(UnityEngine.Object)blendTexture)
+		if ((bool)blendTexture)
 		{
 			UnityEngine.Object.Destroy(blendTexture);
 		}
-		if ((bool)(UnityEngine.Object)trackTexture)
+		if ((bool)trackTexture)
 		{
 			UnityEngine.Object.Destroy(trackTexture);
 		}
@@ -111,17 +110,9 @@ public class MountainPath : MonoBehaviour
 			UnityEngine.Object.Destroy(blendTexture);
 			UnityEngine.Object.Destroy(trackTexture);
 			UnityEngine.Object.Destroy(myColliderObj.gameObject);
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(plantsArr);
-			while (enumerator.MoveNext())
+			foreach (Transform plant in plantsArr)
 			{
-				object current = enumerator.Current;
-                if (!(current is Transform))
-                {
-                    current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-                }
-                Transform transform = (Transform)current;
-				UnityEngine.Object.Destroy(transform.gameObject);
-				UnityRuntimeServices.Update(enumerator, transform);
+				UnityEngine.Object.Destroy(plant.gameObject);
 			}
 			if (plantsArr != null)
 			{
@@ -293,7 +284,6 @@ public class MountainPath : MonoBehaviour
 		Transform root = base.transform;
         Transform plant = null;
         Transform holder = null;
-		Transform child = null;
 		int row = 0;
 		int column = 0;
 		int pointRow = 0;
@@ -344,17 +334,9 @@ public class MountainPath : MonoBehaviour
 						angle += 360f;
 					}
 					holder.localRotation = Quaternion.Euler(290f, 0f, 0f);
-					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(holder);
-					while (enumerator.MoveNext())
+					foreach (Transform child in holder)
 					{
-						object current = enumerator.Current;
-                        if (!(current is UnityEngine.Transform))
-                        {
-                            current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-                        }
-						child = (Transform)current;
 						child.localRotation = Quaternion.Euler(0f, UnityEngine.Random.Range(0, 360), 0f);
-						UnityRuntimeServices.Update(enumerator, child);
 					}
 					plantsArr.Add(holder);
 				}
@@ -363,7 +345,6 @@ public class MountainPath : MonoBehaviour
 			row += rowSpacing;
 		}
 		holder = null;
-        child = null;
         plant = null;
 		root = null;
 	}
@@ -557,8 +538,8 @@ public class MountainPath : MonoBehaviour
 		mesh.RecalculateBounds();
 		((MeshFilter)collider2.AddComponent(typeof(MeshFilter))).mesh = mesh;
 		MeshRenderer meshRenderer = (MeshRenderer)collider2.AddComponent(typeof(MeshRenderer));
-		((Renderer)meshRenderer).material = MeshMaterial;
-		((Renderer)meshRenderer).castShadows = false;
-		((Renderer)meshRenderer).receiveShadows = false;
+		meshRenderer.material = MeshMaterial;
+		meshRenderer.castShadows = false;
+		meshRenderer.receiveShadows = false;
 	}
 }

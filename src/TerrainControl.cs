@@ -1,16 +1,15 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class TerrainControl : MonoBehaviour
 {
     public virtual void ActivateTerrain(int index)
     {
-        ((MountainChain)((MonoBehaviour)terrains[0].GetComponent(typeof(MountainChain)))).DeactivateTerrain();
-        ((DesertDunes)((MonoBehaviour)terrains[1].GetComponent(typeof(DesertDunes)))).DeactivateTerrain();
-        ((MountainPath)((MonoBehaviour)terrains[2].GetComponent(typeof(MountainPath)))).DeactivateTerrain();
-        ((WoodTrack)((MonoBehaviour)terrains[3].GetComponent(typeof(WoodTrack)))).DeactivateTerrain();
+        ((MountainChain)terrains[0].GetComponent(typeof(MountainChain))).DeactivateTerrain();
+        ((DesertDunes)terrains[1].GetComponent(typeof(DesertDunes))).DeactivateTerrain();
+        ((MountainPath)terrains[2].GetComponent(typeof(MountainPath))).DeactivateTerrain();
+        ((WoodTrack)terrains[3].GetComponent(typeof(WoodTrack))).DeactivateTerrain();
         if (UnityEngine.Application.loadedLevelName == "Game")
         {
             if (GUISettingss.firstTime)
@@ -25,26 +24,26 @@ public class TerrainControl : MonoBehaviour
         {
             GameObject[] trees = GameObject.FindGameObjectsWithTag("Tree");
             int i = 0;
-            while (i < ((System.Array)trees).Length)
+            while (i < trees.Length)
             {
                 UnityEngine.Object.Destroy(trees[i]);
                 i++;
             }
             if (index == 0)
             {
-                ((MountainChain)((MonoBehaviour)terrains[index].GetComponent(typeof(MountainChain)))).ActivateTerrain();
+                ((MountainChain)terrains[index].GetComponent(typeof(MountainChain))).ActivateTerrain();
             }
             else if (index == 1)
             {
-                ((DesertDunes)((MonoBehaviour)terrains[index].GetComponent(typeof(DesertDunes)))).ActivateTerrain();
+                ((DesertDunes)terrains[index].GetComponent(typeof(DesertDunes))).ActivateTerrain();
             }
             else if (index == 2)
             {
-                ((MountainPath)((MonoBehaviour)terrains[index].GetComponent(typeof(MountainPath)))).ActivateTerrain();
+                ((MountainPath)terrains[index].GetComponent(typeof(MountainPath))).ActivateTerrain();
             }
             else
             {
-                ((WoodTrack)((MonoBehaviour)terrains[index].GetComponent(typeof(WoodTrack)))).ActivateTerrain();
+                ((WoodTrack)terrains[index].GetComponent(typeof(WoodTrack))).ActivateTerrain();
             }
             UnityEngine.RenderSettings.skybox = skyboxes[index];
             currentIndex = index;
@@ -55,16 +54,14 @@ public class TerrainControl : MonoBehaviour
             GameObject startPoint = (GameObject)UnityEngine.Object.Instantiate(starterPoint, start.transform.position, Quaternion.identity);
             startPoint.name = startPointName;
             start.renderer.enabled = false;
-            Transform transform = startPoint.transform;
-            transform.position -= new Vector3(100, 0, 0);
+            startPoint.transform.position -= new Vector3(100, 0, 0);
             GameObject goalPoint = (GameObject)UnityEngine.Object.Instantiate(enderPoint, end.transform.position, Quaternion.identity);
             goalPoint.name = endPointName;
-            Transform transform2 = goalPoint.transform;
-            transform2.position += new Vector3(100, 0, 0);
+            goalPoint.transform.position += new Vector3(100, 0, 0);
             end.renderer.enabled = false;
             GameObject[] birdsObjs = GameObject.FindGameObjectsWithTag("Bird");
             int j = 0;
-            while (j < ((System.Array)birdsObjs).Length)
+            while (j < birdsObjs.Length)
             {
                 UnityEngine.Object.Destroy(birdsObjs[j]);
                 j++;
@@ -89,23 +86,23 @@ public class TerrainControl : MonoBehaviour
     {
         if (currentIndex == 0)
         {
-            ((MountainChain)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(MountainChain)))).DeactivateTerrain();
-            ((MountainChain)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(MountainChain)))).ActivateTerrain();
+            ((MountainChain)terrains[currentIndex].GetComponent(typeof(MountainChain))).DeactivateTerrain();
+            ((MountainChain)terrains[currentIndex].GetComponent(typeof(MountainChain))).ActivateTerrain();
         }
         else if (currentIndex == 1)
         {
-            ((DesertDunes)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(DesertDunes)))).DeactivateTerrain();
-            ((DesertDunes)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(DesertDunes)))).ActivateTerrain();
+            ((DesertDunes)terrains[currentIndex].GetComponent(typeof(DesertDunes))).DeactivateTerrain();
+            ((DesertDunes)terrains[currentIndex].GetComponent(typeof(DesertDunes))).ActivateTerrain();
         }
         else if (currentIndex == 2)
         {
-            ((MountainPath)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(MountainPath)))).DeactivateTerrain();
-            ((MountainPath)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(MountainPath)))).ActivateTerrain();
+            ((MountainPath)terrains[currentIndex].GetComponent(typeof(MountainPath))).DeactivateTerrain();
+            ((MountainPath)terrains[currentIndex].GetComponent(typeof(MountainPath))).ActivateTerrain();
         }
         else
         {
-            ((WoodTrack)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(WoodTrack)))).DeactivateTerrain();
-            ((WoodTrack)((MonoBehaviour)terrains[currentIndex].GetComponent(typeof(WoodTrack)))).ActivateTerrain();
+            ((WoodTrack)terrains[currentIndex].GetComponent(typeof(WoodTrack))).DeactivateTerrain();
+            ((WoodTrack)terrains[currentIndex].GetComponent(typeof(WoodTrack))).ActivateTerrain();
         }
         UnityEngine.RenderSettings.skybox = skyboxes[currentIndex];
     }

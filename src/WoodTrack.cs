@@ -7,11 +7,11 @@ public class WoodTrack : MonoBehaviour
 {
     public virtual void Init()
     {
-        ((Component)this).gameObject.AddComponent(typeof(MeshFilter));
-        ((Component)this).gameObject.AddComponent("MeshRenderer");
-        ((Component)this).gameObject.AddComponent(typeof(MeshCollider));
+        gameObject.AddComponent(typeof(MeshFilter));
+        gameObject.AddComponent("MeshRenderer");
+        gameObject.AddComponent(typeof(MeshCollider));
         supports = new GameObject("Supports");
-        supports.transform.parent = ((Component)this).transform;
+        supports.transform.parent = transform;
         supports.transform.localPosition = UnityEngine.Vector3.zero;
         supports.AddComponent(typeof(MeshFilter));
         supports.AddComponent("MeshRenderer");
@@ -29,9 +29,9 @@ public class WoodTrack : MonoBehaviour
         if (isActive)
         {
             isActive = false;
-            ((MeshFilter)((Component)this).GetComponent(typeof(MeshFilter))).mesh.Clear();
+            ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh.Clear();
             ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh.Clear();
-            ((MeshCollider)((Component)this).gameObject.GetComponent(typeof(MeshCollider))).sharedMesh = null;
+            ((MeshCollider)gameObject.GetComponent(typeof(MeshCollider))).sharedMesh = null;
             GameObject[] cList = GameObject.FindGameObjectsWithTag("TerrainObject");
             for (int i = 0; i < cList.Length; i++)
             {
@@ -96,7 +96,7 @@ public class WoodTrack : MonoBehaviour
     }
     public virtual void GenerateMesh()
     {
-        UnityEngine.Mesh mesh = ((MeshFilter)((Component)this).GetComponent(typeof(MeshFilter))).mesh;
+        UnityEngine.Mesh mesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
         MeshVertices = new UnityEngine.Vector3[arrayLength * arrayWidth];
         int[] meshTriangles0 = new int[((arrayLength - 1) * (arrayWidth - 1)) * 3];
         int[] meshTriangles1 = new int[((arrayLength - 1) * (arrayWidth - 1)) * 3];
@@ -150,14 +150,14 @@ public class WoodTrack : MonoBehaviour
         float scaleV = 1f / (arrayWidth - 1);
         for (int u = 0; u < arrayLength; u++)
         {
-            for (int v2 = 0; v2 < arrayWidth; v2++)
+            for (int v = 0; v < arrayWidth; v++)
             {
-                meshUVs[(v2 * arrayLength) + u] = new UnityEngine.Vector2(u * scaleU, v2 * scaleV);
+                meshUVs[(v * arrayLength) + u] = new UnityEngine.Vector2(u * scaleU, v * scaleV);
             }
         }
         mesh.vertices = MeshVertices;
-        ((Component)this).renderer.materials = MeshMaterials;
-        ((Component)this).renderer.castShadows = false;
+        renderer.materials = MeshMaterials;
+        renderer.castShadows = false;
         mesh.subMeshCount = 2;
         mesh.SetTriangles(meshTriangles0, 0);
         mesh.SetTriangles(meshTriangles1, 1);
@@ -174,7 +174,7 @@ public class WoodTrack : MonoBehaviour
         float offsetAngle = 0;
         float lineMag = 0;
         myColliderObj = new GameObject("ColliderContainer").transform;
-        myColliderObj.parent = ((Component)this).transform.parent;
+        myColliderObj.parent = transform.parent;
         myColliderObj.position = UnityEngine.Vector3.zero;
         for (int i = 0; i < (arrayLength - 1); i++)
         {
@@ -187,7 +187,7 @@ public class WoodTrack : MonoBehaviour
             direction = vertex0 + (direction * 0.5f);
             intCubeCol = (GameObject)UnityEngine.Object.Instantiate(cubeCol, direction, Quaternion.Euler(0, 0, offsetAngle));
             intCubeCol.transform.position = intCubeCol.transform.position - (intCubeCol.transform.up * 12.5f);
-            intCubeCol.transform.parent = ((Component)myColliderObj).transform;
+            intCubeCol.transform.parent = myColliderObj.transform;
             UnityEngine.Vector3 colScale = intCubeCol.transform.localScale;
             colScale.x = lineMag;
             intCubeCol.transform.localScale = colScale;
@@ -244,7 +244,7 @@ public class WoodTrack : MonoBehaviour
                 tempElement.transform.parent = supports.transform;
                 if (!(isMaterialAssigned))
                 {
-                    supports.renderer.material = ((Component)tempElement.transform.Find("Cube")).renderer.material;
+                    supports.renderer.material = tempElement.transform.Find("Cube").renderer.material;
                     isMaterialAssigned = true;
                 }
             }
@@ -264,13 +264,13 @@ public class WoodTrack : MonoBehaviour
         UnityEngine.Component[] filters = (supports.gameObject).GetComponentsInChildren(typeof(MeshFilter));
         UnityScript.Lang.Array combine = new UnityScript.Lang.Array();
         int i = 0;
-        while (i < ((System.Array)filters).Length)
+        while (i < filters.Length)
         {
             CombineInstance ci = new CombineInstance();
             ci.mesh = ((MeshFilter)filters[i]).sharedMesh;
-            ci.transform = ((Component)((MeshFilter)filters[i])).transform.localToWorldMatrix;
+            ci.transform = filters[i].transform.localToWorldMatrix;
             combine.Push(ci);
-            ((Component)((MeshFilter)filters[i])).renderer.enabled = false;
+            filters[i].renderer.enabled = false;
             i++;
         }
         ((MeshFilter)supports.GetComponent(typeof(MeshFilter))).mesh = new UnityEngine.Mesh();
