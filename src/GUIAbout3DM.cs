@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
 
 [System.Serializable]
 public partial class GUIAbout3DM : MonoBehaviour

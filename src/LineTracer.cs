@@ -57,7 +57,7 @@ public class LineTracer : MonoBehaviour {
 	private Vector3 newPos;
 	private int[] triangles;
 	private float sma;
-	private int num;
+	private int pointIndex;
 	private Vector3[] tempPointsArr;
 	private bool crossUp = false;
 	
@@ -157,7 +157,7 @@ public class LineTracer : MonoBehaviour {
 							
 							tempPointsArr = (Vector3[])tempPoints.ToBuiltin(typeof(Vector3));
 							
-							i = i + 1 | 0;
+							i++;
 						}
 					}
 				}
@@ -212,7 +212,7 @@ public class LineTracer : MonoBehaviour {
 							
 							tempPointsArr = (Vector3[])tempPoints.ToBuiltin(typeof(Vector3));
 							
-							i = i + 1 | 0;
+							i++;
 						}
 						
 					}
@@ -273,7 +273,7 @@ public class LineTracer : MonoBehaviour {
 			
 			colors[i * 2 + 1] = lineColor;
 			
-			i = i + 1 | 0;
+			i++;
 		}
 		
 		triangles = new int[(points.length - 1) * 2 * 3];
@@ -293,7 +293,7 @@ public class LineTracer : MonoBehaviour {
 			
 			triangles[i * 6 + 5] = i * 2 + 3;
 			
-			i = i + 1 | 0;
+			i++;
 		}
 		
 		if(!GUISettingss.lineEnded) points.Pop();
@@ -317,13 +317,13 @@ public class LineTracer : MonoBehaviour {
 				
 				tempPointsArr = (Vector3[])tempPoints.ToBuiltin(typeof(Vector3));
 			
-				for (j = 0; j < tempPointsArr.Length; j = j + 1 | 0) {
+				for (j = 0; j < tempPointsArr.Length; j++) {
 					if(j < movAvgLength || j >= tempPointsArr.Length - movAvgLength) sma = (points[j] as LineSection).point.y;
 					
 					else {
 						sma = 0;
 						
-						for (k = j - movAvgLength; k <= j + movAvgLength; k = k + 1 | 0) {
+						for (k = j - movAvgLength; k <= j + movAvgLength; k++) {
 							sma = sma + tempPointsArr[k].y;
 						}
 						
@@ -382,13 +382,13 @@ public class LineTracer : MonoBehaviour {
 		
 		prevMovAvgLength = movAvgLength;
 		
-		num = 0;
+		pointIndex = 0;
 		
-		while(num < GUISettingss.currentTrackPoints.Length) {
+		while(pointIndex < GUISettingss.currentTrackPoints.Length) {
 			
 			tempPoint = new LineSection();
 			
-			tempPoint.point = GUISettingss.currentTrackPoints[num];
+			tempPoint.point = GUISettingss.currentTrackPoints[pointIndex];
 			
 			tempPoint.upDir = Vector3.up;
 			
@@ -396,7 +396,7 @@ public class LineTracer : MonoBehaviour {
 			
 			tempPoints.Push(tempPoint.point);
 			
-			num++;
+			pointIndex++;
 		}
 		
 		startingPoint.transform.position = GUISettingss.currentTrackPoints[0];

@@ -1,13 +1,8 @@
 //// FOR CHECKING SUSCRIPTIONS VERSION
 using System;
 using UnityEngine;
-using System.Runtime;
 using System.Collections;
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
-using uScript;
 
 [Serializable]
 public class PlayIntroSound : MonoBehaviour
@@ -103,16 +98,16 @@ public class PlayIntroSound : MonoBehaviour
 		Analytiks.runs++;
 		PlayerPrefs.SetInt("Runs", Analytiks.runs);
 		Analytiks.totalsessions = PlayerPrefs.GetInt("TotalSessions", 0);
-		int num = 0;
-		if (appStore == AppStore.TresDm) num = 5;
-		string text = Application.systemLanguage.ToString();
+		int defaultLanguage = 0;
+		if (appStore == AppStore.TresDm) defaultLanguage = 5;
+		string systemLanguage = Application.systemLanguage.ToString();
 		for (int i = 0; i < 12; i++)
-			if (LanguageManager.langNames[i] == text)
-				num = i;
-		GUISettingss.defaultLanguage = PlayerPrefs.GetInt("Language", num);
+			if (LanguageManager.langNames[i] == systemLanguage)
+				defaultLanguage = i;
+		GUISettingss.defaultLanguage = PlayerPrefs.GetInt("Language", defaultLanguage);
 		string value = "Arabic,1\nChinese,1\nEnglish,1\nFrench,1\nGerman,1\nHindi,1\nItalian,1\nJapanese,1\nKorean,1\nPortuguese,1\nRussian,1\nSpanish,1";
 		GUISettingss.langsVersions = PlayerPrefs.GetString("LangVersions", value);
-		if (GUISettingss.langsVersions.get_length() < 50) GUISettingss.langsVersions = value;
+		if (GUISettingss.langsVersions.Length < 50) GUISettingss.langsVersions = value;
 		if (GUISettingss.langsVersions == null) GUISettingss.langsVersions = value; //  I don't think this is neccesary but provides a backup in case the default setting above fails.
 		if (appStore > (AppStore)6)
 		{
@@ -309,11 +304,11 @@ public class PlayIntroSound : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * Screen.width / GUISettingss.widthLimit, 1));
-		int num = GUISettingss.widthLimit;
-		int num2 = (GUISettingss.widthLimit * Screen.height) / Screen.width;
+		int width = GUISettingss.widthLimit;
+		int height = (GUISettingss.widthLimit * Screen.height) / Screen.width;
 		GUI.skin = skinrest;
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
-		GUI.Label(new Rect(num / 2 - 200, num2 * .1f, 400, 50), messageString);
+		GUI.Label(new Rect(width / 2 - 200, height * .1f, 400, 50), messageString);
 		GUI.skin.label.alignment = TextAnchor.UpperLeft;
 	}
 

@@ -31,12 +31,11 @@ public class TrackDownloader : UnityEngine.MonoBehaviour
 
 	public virtual  void  Awake()
 	{
-		TrackDownloader _instance = this;
 		UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
 		if (instance == null)
 		{
 			instance = this;
-			_instance.StartCoroutine_Auto(_instance.GetTracksOnline());
+			StartCoroutine_Auto(GetTracksOnline());
 		}
 	}
 
@@ -106,7 +105,7 @@ public class TrackDownloader : UnityEngine.MonoBehaviour
 		}
 		this.isTrackLoaded = false;
 		this.errorLoading = false;
-		track = ((UnityEngine.WWW)(new UnityEngine.WWW(this.trackPath + trackName.Replace(" ","%20") + ".trk")));
+		track = new UnityEngine.WWW(this.trackPath + trackName.Replace(" ","%20") + ".trk");
 		yield return track;
 		if( !String.IsNullOrEmpty(track.error) || track.text.Contains("<head>") || track.text.Contains("<HEAD>") )
 		{

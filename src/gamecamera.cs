@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using System.Runtime;
-using uScript;
-using System.Runtime.CompilerServices;
 
 [Serializable]
 public class GameCamera : MonoBehaviour
@@ -49,16 +46,14 @@ public class GameCamera : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		Vector3 vector;
 		if (!GUISettingss.isPlayStarted)
 		{
 			if (RenderSettings.skybox == null) return;
 			if (myTransform.position.z >= -transitionDistance)
 			{
-				float num = myTransform.position.z - Time.deltaTime * GUISettingss.cameraSpeed * .75f;
 				Vector3 position = myTransform.position;
-				float num2 = position.z = num;
-				Vector3 vector2 = myTransform.position = position;
+				position.z = myTransform.position.z - Time.deltaTime * GUISettingss.cameraSpeed * .75f;
+				myTransform.position = position;
 			}
 
 			myTransform.rotation = Quaternion.Lerp(myTransform.rotation, Quaternion.identity, Time.deltaTime); 
@@ -78,8 +73,8 @@ public class GameCamera : MonoBehaviour
 			else if (motoColl != null) motopos = motoColl.transform.position;
 			if (GUISettingss.isCameraReady)
 			{
-				float num3 = - InputManager.GetAxis("RY",1);
-				if (Input.GetKey("z") || Moto2.zoom || num3 > .9f)
+				float zoomOut = - InputManager.GetAxis("RY",1);
+				if (Input.GetKey("z") || Moto2.zoom || zoomOut > .9f)
 				{
 
 
@@ -117,17 +112,15 @@ public class GameCamera : MonoBehaviour
 				myTransform.position += initialDirection.normalized * Time.deltaTime * GUISettingss.cameraSpeed * .5f;
 				if (myTransform.position.x < motopos.x)
 				{
-					float num4 = motopos.x;
-					vector = myTransform.position;
-					float num5 = vector.x = num4;
-					Vector3 vector3 = myTransform.position = vector;
+					Vector3 position = myTransform.position;
+					position.x = motopos.x;
+					myTransform.position = position;
 				}
 				if (myTransform.position.z > motopos.z - 300)
 				{
-					float num6 = motopos.z - 300;
-					vector = myTransform.position;
-					float num7 = vector.z = num6;
-					Vector3 vector4 = myTransform.position = vector;
+					Vector3 position = myTransform.position;
+					position.z = motopos.z - 300;
+					myTransform.position = position;
 				}
 				if (Mathf.Abs(myTransform.position.x - motopos.x) <= 50)
 					if (myTransform.position.z - motopos.z >= -320)
@@ -139,13 +132,11 @@ public class GameCamera : MonoBehaviour
 
 	public virtual void Update()
 	{
-		Vector3 vector;
 		if (myTransform.position.z < GUISettingss.maxCamPosZ)
 		{
-			float num = GUISettingss.maxCamPosZ;
-			vector = myTransform.position;
-			float num2 = vector.z = num;
-			Vector3 vector2 = myTransform.position = vector;
+			Vector3 position = myTransform.position;
+			position.z = GUISettingss.maxCamPosZ;
+			myTransform.position = position;
 		}
 	}
 }
