@@ -5,17 +5,13 @@ public class BackWheel : UnityEngine.MonoBehaviour
 {
 	public virtual  void  Start()
 	{
-		UnityEngine.MeshCollider wheelCollider = (UnityEngine.MeshCollider)this.GetComponent(typeof(UnityEngine.MeshCollider)) as UnityEngine.MeshCollider;
+		UnityEngine.MeshCollider wheelCollider = (UnityEngine.MeshCollider)this.GetComponent(typeof(UnityEngine.MeshCollider));
 		
 		if(Moto2.rearPopped && wheelCollider != null)        
 		{
-			float wheelSize = 0.27f;            
+			transform.localScale = new UnityEngine.Vector3(0.27f, this.transform.localScale.y, this.transform.localScale.z);
 			
-			transform.localScale = new UnityEngine.Vector3(wheelSize, this.transform.localScale.y, this.transform.localScale.z);
-			
-			wheelSize = 0.27f;			
-			
-			transform.localScale = new UnityEngine.Vector3(this.transform.localScale.x, wheelSize, this.transform.localScale.z);
+			transform.localScale = new UnityEngine.Vector3(this.transform.localScale.x, 0.27f, this.transform.localScale.z);
 		}
 		
 	}

@@ -20,7 +20,7 @@ public class FlatTireControl : UnityEngine.MonoBehaviour
 		this.myTransform = transform;
 		this.myParent = myTransform.parent;
 		this.constRot = UnityEngine.Quaternion.Euler(0, 90, 0);
-		this.isBackWheel = ((this.gameObject)as UnityEngine.GameObject).name.Contains("Trase"); 
+		this.isBackWheel = this.gameObject.name.Contains("Trase"); 
 		this.isInGame = UnityEngine.Application.loadedLevelName.Equals("Game");		
 	}
 	
@@ -56,7 +56,7 @@ public class FlatTireControl : UnityEngine.MonoBehaviour
 		if((!isBackWheel && Moto2.frontPopped && !Moto2.isFrontOnAir) || (isBackWheel && Moto2.rearPopped && !Moto2.isRearOnAir))
 		{
 			hasShown = true;
-			((UnityEngine.GameObject)myTransform.gameObject).renderer.enabled = true;
+			myTransform.gameObject.renderer.enabled = true;
 			
 		}
 		
@@ -64,7 +64,7 @@ public class FlatTireControl : UnityEngine.MonoBehaviour
 		if((!isBackWheel && Moto2.isFrontOnAir) || (isBackWheel && Moto2.isRearOnAir))
 		{
 			hasShown = false;
-			((UnityEngine.GameObject)myTransform.gameObject).renderer.enabled = false;
+			myTransform.gameObject.renderer.enabled = false;
 		}
 	}
 	

@@ -32,7 +32,7 @@ public class ForkFront : UnityEngine.MonoBehaviour
 		
 	public virtual  void  Start()
 	{
-		this.myAudio = (UnityEngine.AudioSource)this.gameObject.AddComponent(typeof(UnityEngine.AudioSource)) as UnityEngine.AudioSource;
+		this.myAudio = (UnityEngine.AudioSource)this.gameObject.AddComponent(typeof(UnityEngine.AudioSource));
 		this.myAudio.maxDistance = 2000;
 		this.myAudio.rolloffMode = UnityEngine.AudioRolloffMode.Linear;
 		this.myTransform = transform;

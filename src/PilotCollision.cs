@@ -70,10 +70,10 @@ public class PilotCollision : MonoBehaviour {
 			}
 		} else if (collision.gameObject.layer != gameObject.layer) {
 			if (collision.gameObject.layer == 11 && collision.gameObject.transform.parent.name.IndexOf("Mina") != -1) return;
-			float rb1 = rigidbody.mass;
-			float rb2 = collision.rigidbody != null ? collision.rigidbody.mass : 0;
+			float myMass = rigidbody.mass;
+			float otherMass = collision.rigidbody != null ? collision.rigidbody.mass : 0;
 			
-			float colMomentum = Mathf.Max(rb1, rb2) * collision.relativeVelocity.magnitude;
+			float colMomentum = Mathf.Max(myMass, otherMass) * collision.relativeVelocity.magnitude;
 			
 			if (!animcontrol.isCrashed && colMomentum > maxMommentum) {
 				animcontrol.wasPilotTouched = true;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
 using Object = UnityEngine.Object;
 
 [Serializable]
@@ -124,12 +121,8 @@ public class RiderAnimControl : MonoBehaviour
 
 	public virtual IEnumerator DetachFromBike()
 	{
-		int num = 0;
-		Component[] array = myJoints;
-		int length = array.Length;
-		for (; num < length; num++)
+		foreach (ConfigurableJoint joint in myJoints)
 		{
-			ConfigurableJoint joint = (ConfigurableJoint)array[num];
 			if (joint != null && (joint.connectedBody.name.IndexOf("DER") > -1 || joint.connectedBody.name.IndexOf("IZQ") > -1))
 			{
 				joint.breakForce = 0f;
@@ -142,8 +135,8 @@ public class RiderAnimControl : MonoBehaviour
 			float ejectForce = 1250f + ((bike.rigidbody.velocity.x <= 0f) ? 0f : 10f * bike.rigidbody.velocity.magnitude);
 			torso.rigidbody.AddForce((bike.transform.up - bike.transform.right) * ejectForce, ForceMode.Impulse);
 		}
-		GameObject gameObject = (GameObject)Object.Instantiate(staticBike, bike.transform.position, bike.transform.rotation);
-		MotoSound motoSound = (MotoSound)gameObject.GetComponent(typeof(MotoSound));
+		GameObject crashedBike = (GameObject)Object.Instantiate(staticBike, bike.transform.position, bike.transform.rotation);
+		MotoSound motoSound = (MotoSound)crashedBike.GetComponent(typeof(MotoSound));
 		if (!isSuicide && !wasPilotTouched)
 		{
 			motoSound.PlayCrash();
@@ -152,10 +145,10 @@ public class RiderAnimControl : MonoBehaviour
 		{
 			motoSound.PlayFade();
 		}
-		gameObject.rigidbody.velocity = bike.rigidbody.velocity;
-		gameObject.rigidbody.angularVelocity = bike.rigidbody.angularVelocity;
-		gameObject.rigidbody.position = bike.rigidbody.position;
-		gameObject.rigidbody.rotation = bike.rigidbody.rotation;
+		crashedBike.rigidbody.velocity = bike.rigidbody.velocity;
+		crashedBike.rigidbody.angularVelocity = bike.rigidbody.angularVelocity;
+		crashedBike.rigidbody.position = bike.rigidbody.position;
+		crashedBike.rigidbody.rotation = bike.rigidbody.rotation;
 		Vector3 position = bike.transform.position;
 		position.y = -10000f;
 		bike.transform.position = position;

@@ -15,16 +15,16 @@ public class StyleControl : MonoBehaviour {
 	public virtual void ChangeStyle (int newStyle){
 		Component[] materialHolders;
 		
-		if (System.Object.ReferenceEquals(styles, null) || styles.Length == 0)
+		if (styles == null || styles.Length == 0)
 			Destroy(this);
 		else {
 			materialHolders = gameObject.GetComponentsInChildren(typeof(Renderer));
 			
 			foreach (Component curMaterialHolder in materialHolders) {
-				if (!(curMaterialHolder as Renderer).gameObject.name.Contains("Dirt")
-				 && !(curMaterialHolder as Renderer).gameObject.name.Contains("Smoke")
-				 && !(curMaterialHolder as Renderer).gameObject.name.Contains("Glass")
-				 && !(curMaterialHolder as Renderer).gameObject.name.Contains("LightBeam"))
+				if (!curMaterialHolder.gameObject.name.Contains("Dirt")
+				 && !curMaterialHolder.gameObject.name.Contains("Smoke")
+				 && !curMaterialHolder.gameObject.name.Contains("Glass")
+				 && !curMaterialHolder.gameObject.name.Contains("LightBeam"))
 				(curMaterialHolder as Renderer).material = styles[newStyle];
 			}
 			

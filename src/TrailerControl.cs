@@ -16,7 +16,7 @@ public class TrailerControl : MonoBehaviour {
 
 	public virtual void Awake () 
 	{		
-		renderer.material = ((GameObject.Find("Terrains") as GameObject).GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
+		renderer.material = (GameObject.Find("Terrains").GetComponent(typeof(TerrainControl)) as TerrainControl).GetMaterial();
 		myTransform = transform;
 		myPos = myTransform.localPosition;
 		myAudio = audio;
