@@ -1,5 +1,5 @@
 // Stand-in for the UnityScript runtime (UnityScript.Lang.dll): the JavaScript-style Array, the Extensions
-// the compiler calls for `.length`, the builtin functions parseInt/parseFloat, and UnityRuntimeServices.
+// the compiler calls for `.length`, and the builtin functions parseInt/parseFloat.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityScript.Lang
 {
-	// A growable list kept in CollectionBase.InnerList, as the real one is (MountainPath.cs:128 casts to CollectionBase).
+	// A growable list kept in CollectionBase.InnerList, as the real one is (MountainPath casts it to CollectionBase).
 	public class Array : CollectionBase
 	{
 		public Array() { }
@@ -58,20 +58,5 @@ namespace UnityScript.Lang
 		public static int parseInt(string value) { return int.Parse(value, CultureInfo.InvariantCulture); }
 		public static int parseInt(float value) { return (int)value; }
 		public static float parseFloat(string value) { return float.Parse(value, CultureInfo.InvariantCulture); }
-	}
-
-	public static class UnityRuntimeServices
-	{
-		public static IEnumerator GetEnumerator(object obj)
-		{
-			if (obj == null) return new object[0].GetEnumerator();
-			IEnumerable e = obj as IEnumerable;
-			if (e != null) return e.GetEnumerator();
-			IEnumerator en = obj as IEnumerator;
-			if (en != null) return en;
-			throw new ArgumentException("Cannot iterate over " + obj.GetType());
-		}
-		// The real one writes the value back through a ListUpdateableEnumerator; plain enumerators need nothing.
-		public static void Update(IEnumerator e, object newValue) { }
 	}
 }
