@@ -587,7 +587,7 @@ public class DesertDunes : MonoBehaviour
 			segment = end - start;
 			length = segment.magnitude;
 			segment.z = 200f;
-			angle = 57.29578f * Mathf.Atan2(segment.y, segment.x);
+			angle = Mathf.Rad2Deg * Mathf.Atan2(segment.y, segment.x);
 			segment = start + segment * 0.5f;
 			intCubeCol = (GameObject)UnityEngine.Object.Instantiate(cubeCol, segment, Quaternion.Euler(0f, 0f, angle));
 			intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up * 12.5f;

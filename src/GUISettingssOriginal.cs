@@ -416,36 +416,36 @@ public class GUISettingssOriginal : MonoBehaviour
             maxwidth = widthLimit;
             maxheight = widthLimit * Screen.height / Screen.width;
         }
-        int basewidth = Screen.height * widthLimit / Screen.width;
+        int groupHeight = Screen.height * widthLimit / Screen.width;
 
         int center = 1000;
 
-        GUI.BeginGroup(new Rect(groupOffset - center + maxwidth * 0.5f, 20, center * 2 + 200, basewidth));
+        GUI.BeginGroup(new Rect(groupOffset - center + maxwidth * 0.5f, 20, center * 2 + 200, groupHeight));
 
         GUI.skin = skinrest;
 
-        if (GUI.Button(new Rect(center - 860, basewidth * 0.5f - 120, 140, 60), LanguageManager.GetText("Rider")))
+        if (GUI.Button(new Rect(center - 860, groupHeight * 0.5f - 120, 140, 60), LanguageManager.GetText("Rider")))
         {
             pilot++;
             if (pilot >= selPilot.Length)
                 pilot = 0;
         }
 
-        if (GUI.Button(new Rect(center - 860, basewidth * 0.5f - 40, 140, 60), LanguageManager.GetText("Outfit")))
+        if (GUI.Button(new Rect(center - 860, groupHeight * 0.5f - 40, 140, 60), LanguageManager.GetText("Outfit")))
         {
             riderStyle++;
             if (riderStyle > 3)
                 riderStyle = 0;
         }
 
-        if (GUI.Button(new Rect(center - 860, basewidth * 0.5f + 40, 140, 60), LanguageManager.GetText("Bike")))
+        if (GUI.Button(new Rect(center - 860, groupHeight * 0.5f + 40, 140, 60), LanguageManager.GetText("Bike")))
         {
             bike++;
             if (bike > 1)
                 bike = 0;
         }
 
-        if (GUI.Button(new Rect(center - 860, basewidth * 0.5f + 120, 140, 60), LanguageManager.GetText("Color")))
+        if (GUI.Button(new Rect(center - 860, groupHeight * 0.5f + 120, 140, 60), LanguageManager.GetText("Color")))
         {
             bikeStyle++;
             if (bikeStyle > 4)
@@ -454,44 +454,44 @@ public class GUISettingssOriginal : MonoBehaviour
 
         GUI.skin = null;
 
-        GUI.DrawTexture(new Rect(center - 700, basewidth * 0.5f - 180, 400, 400), rendTexture, ScaleMode.StretchToFill, false, 0);
+        GUI.DrawTexture(new Rect(center - 700, groupHeight * 0.5f - 180, 400, 400), rendTexture, ScaleMode.StretchToFill, false, 0);
 
         GUI.skin = skinleft;
-        trackType = GUI.SelectionGrid(new Rect(center - 240, basewidth * 0.5f - 140, 100, 60), trackType, new string[] { LanguageManager.GetText("Original") }, 1);
+        trackType = GUI.SelectionGrid(new Rect(center - 240, groupHeight * 0.5f - 140, 100, 60), trackType, new string[] { LanguageManager.GetText("Original") }, 1);
 
         GUI.skin = skincenter;
         GUI.enabled = isOnlineListLoaded;
-        trackType = 1 + GUI.SelectionGrid(new Rect(center - 140, basewidth * 0.5f - 140, 100, 60), trackType - 1, new string[] { LanguageManager.GetText("Online") }, 1);
+        trackType = 1 + GUI.SelectionGrid(new Rect(center - 140, groupHeight * 0.5f - 140, 100, 60), trackType - 1, new string[] { LanguageManager.GetText("Online") }, 1);
         GUI.enabled = true;
 
         GUI.skin = skinright;
         GUI.enabled = (customTrackList.Length > 0);
-        trackType = 2 + GUI.SelectionGrid(new Rect(center - 40, basewidth * 0.5f - 140, 100, 60), trackType - 2, new string[] { LanguageManager.GetText("Custom") }, 1);
+        trackType = 2 + GUI.SelectionGrid(new Rect(center - 40, groupHeight * 0.5f - 140, 100, 60), trackType - 2, new string[] { LanguageManager.GetText("Custom") }, 1);
         GUI.enabled = true;
 
         GUI.skin = skinrest;
-        GUI.Label(new Rect(center - 240, basewidth * 0.5f - 70, 180, 30), trackName2);
-        GUI.Label(new Rect(center - 50, basewidth * 0.5f - 70, 110, 30), trackAuthor);
+        GUI.Label(new Rect(center - 240, groupHeight * 0.5f - 70, 180, 30), trackName2);
+        GUI.Label(new Rect(center - 50, groupHeight * 0.5f - 70, 110, 30), trackAuthor);
         if ((rating > 0) && trackType == Track.ONLINE_TYPE)
         {
             GUI.skin = emptySkin;
-            GUI.Label(new Rect(center - 128, basewidth * 0.5f - 24, 16, 16), stars[0]);
-            GUI.Label(new Rect(center - 112, basewidth * 0.5f - 24, 16, 16), stars[1]);
-            GUI.Label(new Rect(center - 96, basewidth * 0.5f - 24, 16, 16), stars[2]);
-            GUI.Label(new Rect(center - 80, basewidth * 0.5f - 24, 16, 16), stars[3]);
-            GUI.Label(new Rect(center - 64, basewidth * 0.5f - 24, 16, 16), stars[4]);
+            GUI.Label(new Rect(center - 128, groupHeight * 0.5f - 24, 16, 16), stars[0]);
+            GUI.Label(new Rect(center - 112, groupHeight * 0.5f - 24, 16, 16), stars[1]);
+            GUI.Label(new Rect(center - 96, groupHeight * 0.5f - 24, 16, 16), stars[2]);
+            GUI.Label(new Rect(center - 80, groupHeight * 0.5f - 24, 16, 16), stars[3]);
+            GUI.Label(new Rect(center - 64, groupHeight * 0.5f - 24, 16, 16), stars[4]);
         }
 
         GUI.skin = null;
 
-        if (GUI.Button(new Rect(center - 190, basewidth * 0.5f - 5, 200, 150), trackImage) && isImageLoaded)
+        if (GUI.Button(new Rect(center - 190, groupHeight * 0.5f - 5, 200, 150), trackImage) && isImageLoaded)
             GUINavegation.gotoGame = true;
 
         GUI.skin = skinImage;
-        GUI.Button(new Rect(center - 190, basewidth * 0.5f - 5, 200, 150), String.Empty);
+        GUI.Button(new Rect(center - 190, groupHeight * 0.5f - 5, 200, 150), String.Empty);
 
         GUI.skin = skinArrowLeft;
-        if (GUI.Button(new Rect(center - 250, basewidth * 0.5f - 5, 50, 150), String.Empty) && isImageLoaded)
+        if (GUI.Button(new Rect(center - 250, groupHeight * 0.5f - 5, 50, 150), String.Empty) && isImageLoaded)
         {
             GUISettingssOriginal.listIndex--;
             isButtonPressed = true;
@@ -507,7 +507,7 @@ public class GUISettingssOriginal : MonoBehaviour
         }
 
         GUI.skin = skinArrowRight;
-        if (GUI.Button(new Rect(center + 20, basewidth * 0.5f - 5, 50, 150), String.Empty) && isImageLoaded)
+        if (GUI.Button(new Rect(center + 20, groupHeight * 0.5f - 5, 50, 150), String.Empty) && isImageLoaded)
         {
             GUISettingssOriginal.listIndex++;
             isButtonPressed = true;
@@ -539,38 +539,38 @@ public class GUISettingssOriginal : MonoBehaviour
         if (!(trackSliderPos <= trackSliderMaxPos))
             trackSliderPos = trackSliderMaxPos;
 
-        trackSliderPos = GUI.HorizontalSlider(new Rect(center - 260, basewidth * 0.5f + 160, 340, 60), trackSliderPos, 0, trackSliderMaxPos);
+        trackSliderPos = GUI.HorizontalSlider(new Rect(center - 260, groupHeight * 0.5f + 160, 340, 60), trackSliderPos, 0, trackSliderMaxPos);
 
         GUI.skin = skinrest;
-        GUI.Label(new Rect(center + 160, basewidth * 0.5f - 130, 200, 30), LanguageManager.GetText("Landscape"));
+        GUI.Label(new Rect(center + 160, groupHeight * 0.5f - 130, 200, 30), LanguageManager.GetText("Landscape"));
 
         GUI.skin = skintop;
-        selectedTerrain = GUI.SelectionGrid(new Rect(center + 160, basewidth * 0.5f - 100, 120, 60), selectedTerrain, new string[] { LanguageManager.GetText("Spring") }, 1);
+        selectedTerrain = GUI.SelectionGrid(new Rect(center + 160, groupHeight * 0.5f - 100, 120, 60), selectedTerrain, new string[] { LanguageManager.GetText("Spring") }, 1);
         GUI.skin = skinmiddle;
-        selectedTerrain = 1 + GUI.SelectionGrid(new Rect(center + 160, basewidth * 0.5f - 40, 120, 120), selectedTerrain - 1, new string[] { LanguageManager.GetText("Summer"), LanguageManager.GetText("Fall") }, 1);
+        selectedTerrain = 1 + GUI.SelectionGrid(new Rect(center + 160, groupHeight * 0.5f - 40, 120, 120), selectedTerrain - 1, new string[] { LanguageManager.GetText("Summer"), LanguageManager.GetText("Fall") }, 1);
         GUI.skin = skinbottom;
-        selectedTerrain = 3 + GUI.SelectionGrid(new Rect(center + 160, basewidth * 0.5f + 80, 120, 60), selectedTerrain - 3, new string[] { LanguageManager.GetText("Winter") }, 1);
+        selectedTerrain = 3 + GUI.SelectionGrid(new Rect(center + 160, groupHeight * 0.5f + 80, 120, 60), selectedTerrain - 3, new string[] { LanguageManager.GetText("Winter") }, 1);
 
         GUI.skin = skinrest;
-        GUI.Label(new Rect(center + 400, basewidth * 0.5f - 140, 200, 30), LanguageManager.GetText("Sounds Volume"));
-        volumeFX = GUI.HorizontalSlider(new Rect(center + 400, basewidth * 0.5f - 110, 200, 60), volumeFX, 0, 1.0f);
-        GUI.Label(new Rect(center + 400, basewidth * 0.5f - 60, 200, 30), LanguageManager.GetText("Music Volume"));
-        volumeBG = GUI.HorizontalSlider(new Rect(center + 400, basewidth * 0.5f - 30, 200, 60), volumeBG, 0, 0.5f);
+        GUI.Label(new Rect(center + 400, groupHeight * 0.5f - 140, 200, 30), LanguageManager.GetText("Sounds Volume"));
+        volumeFX = GUI.HorizontalSlider(new Rect(center + 400, groupHeight * 0.5f - 110, 200, 60), volumeFX, 0, 1.0f);
+        GUI.Label(new Rect(center + 400, groupHeight * 0.5f - 60, 200, 30), LanguageManager.GetText("Music Volume"));
+        volumeBG = GUI.HorizontalSlider(new Rect(center + 400, groupHeight * 0.5f - 30, 200, 60), volumeBG, 0, 0.5f);
 
-        fastRender = GUI.Toggle(new Rect(center + 400, basewidth * 0.5f + 40, 250, 60), fastRender, LanguageManager.GetText("Faster Render"));
-        showInstructions = GUI.Toggle(new Rect(center + 400, basewidth * 0.5f + 120, 250, 60), showInstructions, LanguageManager.GetText("Show Instructions"));
+        fastRender = GUI.Toggle(new Rect(center + 400, groupHeight * 0.5f + 40, 250, 60), fastRender, LanguageManager.GetText("Faster Render"));
+        showInstructions = GUI.Toggle(new Rect(center + 400, groupHeight * 0.5f + 120, 250, 60), showInstructions, LanguageManager.GetText("Show Instructions"));
 
-        showControls = GUI.Toggle(new Rect(center + 700, basewidth * 0.5f - 140, 300, 60), showControls, LanguageManager.GetText("Show Controls"));
-        horizControls = GUI.Toggle(new Rect(center + 700, basewidth * 0.5f - 70, 300, 60), horizControls, LanguageManager.GetText("Horizontal Controls"));
-        invertControls = GUI.Toggle(new Rect(center + 700, basewidth * 0.5f - 0, 300, 60), invertControls, LanguageManager.GetText("Inverted Controls"));
+        showControls = GUI.Toggle(new Rect(center + 700, groupHeight * 0.5f - 140, 300, 60), showControls, LanguageManager.GetText("Show Controls"));
+        horizControls = GUI.Toggle(new Rect(center + 700, groupHeight * 0.5f - 70, 300, 60), horizControls, LanguageManager.GetText("Horizontal Controls"));
+        invertControls = GUI.Toggle(new Rect(center + 700, groupHeight * 0.5f - 0, 300, 60), invertControls, LanguageManager.GetText("Inverted Controls"));
         if (accelControl)
             GUI.enabled = false;
         else
             GUI.enabled = true;
-        analogControl = GUI.Toggle(new Rect(center + 700, basewidth * 0.5f + 70, 450, 60), analogControl, LanguageManager.GetText("Analog Touch Rider Control"));
+        analogControl = GUI.Toggle(new Rect(center + 700, groupHeight * 0.5f + 70, 450, 60), analogControl, LanguageManager.GetText("Analog Touch Rider Control"));
         GUI.enabled = true;
 
-        accelControl = GUI.Toggle(new Rect(center + 700, basewidth * 0.5f + 140, 450, 60), accelControl, LanguageManager.GetText("Accelerometer Rider Control"));
+        accelControl = GUI.Toggle(new Rect(center + 700, groupHeight * 0.5f + 140, 450, 60), accelControl, LanguageManager.GetText("Accelerometer Rider Control"));
 
         GUI.EndGroup();
 

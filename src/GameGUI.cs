@@ -157,12 +157,7 @@ public class GameGUI : MonoBehaviour
 		this.isInstructionsGone = !GUISettingss.showInstructions;
 		this.isTimeBeaten = false;
 		this.loadErrorRect = new Rect((Camera.main.pixelWidth * 0.5f) - 125, (Camera.main.pixelHeight * 0.5f) - 85, 250, 170);
-		bool windowsPlatform = Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer;
-		if (!windowsPlatform)
-		{
-			windowsPlatform = Application.platform == UnityEngine.RuntimePlatform.WindowsEditor;
-		}
-		this.isWindows = windowsPlatform;
+		this.isWindows = Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer || Application.platform == UnityEngine.RuntimePlatform.WindowsEditor;
 		this.facebook = false;
 		this.twitter = false;
 		this.gamecenter = false;
@@ -729,9 +724,9 @@ public class GameGUI : MonoBehaviour
 	
 	public virtual   IEnumerator GetRating()
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.game-server.example/Motorbike/GetRating.php?Track=" + Track + "&Hash=" + hash);
+		string fileName = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(fileName + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.game-server.example/Motorbike/GetRating.php?Track=" + fileName + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{
@@ -746,9 +741,9 @@ public class GameGUI : MonoBehaviour
 	
 	public virtual   IEnumerator SetRating( int myRating )
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.game-server.example/Motorbike/SetRating.php?Track=" + Track + "&Rating=" + myRating + "&Hash=" + hash);
+		string fileName = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(fileName + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.game-server.example/Motorbike/SetRating.php?Track=" + fileName + "&Rating=" + myRating + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{

@@ -353,7 +353,7 @@ public class LevelControl : MonoBehaviour
         Array postsList = new Array ();
         CombineInstance c = new CombineInstance ();
 
-        Material mat = ((GameObject.Find ("Terrains") as GameObject).GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
+        Material mat = (GameObject.Find ("Terrains").GetComponent (typeof(TerrainControl)) as TerrainControl).GetMaterial ();
         Material matPost = new Material (mat);
         matPost.mainTextureScale = new Vector2 (1, 10);
         matPost.SetTextureScale ("_BumpMap", new Vector2 (1, 10));

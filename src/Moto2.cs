@@ -257,7 +257,7 @@ public class Moto2 : MonoBehaviour {
 		{
 			GUI.matrix = Matrix4x4.TRS(Vector3.zero,Quaternion.AngleAxis(0, new Vector3(0, 1, 0)), new Vector3(1.0f * Screen.width / GUISettingss.widthLimit, 1.0f * Screen.width / GUISettingss.widthLimit, 1));
 			int width = GUISettingss.widthLimit;
-			int sheight = Screen.width;
+			int screenWidth = Screen.width;
 
 			GUI.skin = skinempty;
 
@@ -269,60 +269,60 @@ public class Moto2 : MonoBehaviour {
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize*2, buttonsize), holeHorzImg);
-							GUI.Label(new Rect(width - buttonsize*2 + balance*buttonsize*0.5f + buttonsize*0.5f, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), stickImg);
+							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize*2, buttonsize), holeHorzImg);
+							GUI.Label(new Rect(width - buttonsize*2 + balance*buttonsize*0.5f + buttonsize*0.5f, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), stickImg);
 						}
 						
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconReverse);
-						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
 					}
 					else
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize*2, buttonsize), holeHorzImg);
-							GUI.Label(new Rect(balance*buttonsize*0.5f + buttonsize*0.5f, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), stickImg);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize*2, buttonsize), holeHorzImg);
+							GUI.Label(new Rect(balance*buttonsize*0.5f + buttonsize*0.5f, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), stickImg);
 						}
 
-						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconReverse);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
 					}
 				}
 				else
 				{
 					if (GUISettingss.invertControls)
 					{
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconReverse);
-						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
 
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanfront);
+							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+							GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanfront);
 						}
 					}
 					else
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-							GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
-							GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanfront);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+							GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
+							GUI.Label(new Rect(buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanfront);
 						}
 
-						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonRight);
-						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconReverse);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonLeft);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonRight);
+						GUI.Label(new Rect(width - buttonsize*2, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
 					}
 				}
 			}
@@ -334,27 +334,27 @@ public class Moto2 : MonoBehaviour {
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize*2), holeImg);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*1.5f - offset - balance*buttonsize*0.5f, buttonsize, buttonsize), stickImg);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize*2), holeImg);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*1.5f - offset - balance*buttonsize*0.5f, buttonsize, buttonsize), stickImg);
 						}
 
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
 					}
 					else
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize*2), holeImg);
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*1.5f - offset - balance*buttonsize*0.5f, buttonsize, buttonsize), stickImg);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize*2), holeImg);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*1.5f - offset - balance*buttonsize*0.5f, buttonsize, buttonsize), stickImg);
 						}
 						
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
 					}
 				}
 				else
@@ -363,30 +363,30 @@ public class Moto2 : MonoBehaviour {
 					{
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
-							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconLeanfront);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
+							GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconLeanfront);
 						}
 
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
-						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
 					}
 					else
 					{
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconForward);
-						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconForward);
+						GUI.Label(new Rect(width - buttonsize, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconReverse);
 
 						if (!GUISettingss.accelControl)
 						{
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), buttonDown);
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
-							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/sheight - buttonsize*2 - offset, buttonsize, buttonsize), iconLeanfront);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), buttonDown);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), buttonUp);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize - offset, buttonsize, buttonsize), iconLeanback);
+							GUI.Label(new Rect(0, Screen.height*GUISettingss.widthLimit/screenWidth - buttonsize*2 - offset, buttonsize, buttonsize), iconLeanfront);
 						}
 					}
 				}

@@ -320,13 +320,13 @@ public class MountainChain : MonoBehaviour {
 				if(posBalancer>0 && posBalancer<canPlant.Length){
 					if(canPlant[((int)((iiii-baseSideOffset-6)*maskWidth+(kkk-sideDownOffset)))] && UnityEngine.Random.Range(1, 10)<maxMultipleTrees){
 						Vector3 treeInstPos = myMeshVertices[iiii* arrayLength+kkk];
-						bool allowSpawn = false;
+						bool tooClose = false;
 							foreach(Transform tree in plantsArr){
 							if((tree.localPosition- treeInstPos).magnitude < 500){
-								allowSpawn = true;
+								tooClose = true;
 							}
 						}
-						if(allowSpawn)
+						if(tooClose)
 							continue;
 						myTreeT = ((Transform)Instantiate(decorations[tmpTreeNr]));
 						myTreeT.parent = tmpDecoration;
@@ -400,7 +400,7 @@ public class MountainChain : MonoBehaviour {
 			height = difference.magnitude;
 			//Angle B
 			difference.z = 200;
-			angle = 57.29578f * Mathf.Atan2(difference.y, difference.x);
+			angle = Mathf.Rad2Deg * Mathf.Atan2(difference.y, difference.x);
 			difference = a+difference*0.5f;
 			intCubeCol = (GameObject)Instantiate(cubeCol, difference , Quaternion.Euler(0,0,angle));
 

@@ -328,7 +328,7 @@ public class MountainPath : MonoBehaviour
 					plant.localPosition = Vector3.zero;
 					holder.localPosition = myMeshVertices[pointColumn * arrayLength + pointRow] + forward * UnityEngine.Random.Range(0.2f, 0.5f);
 					holder.localScale = Vector3.one * UnityEngine.Random.Range(30f, 60f);
-					angle = 57.29578f * Mathf.Atan(forward.x / forward.z);
+					angle = Mathf.Rad2Deg * Mathf.Atan(forward.x / forward.z);
 					if (!(angle >= 0f))
 					{
 						angle += 360f;
@@ -411,7 +411,7 @@ public class MountainPath : MonoBehaviour
 			segment = end - start;
 			length = segment.magnitude;
 			segment.z = 200f;
-			angle = 57.29578f * Mathf.Atan2(segment.y, segment.x);
+			angle = Mathf.Rad2Deg * Mathf.Atan2(segment.y, segment.x);
 			segment = start + segment * 0.5f;
             intCubeCol = (GameObject)(UnityEngine.Object.Instantiate(cubeCol, segment, Quaternion.Euler(0f, 0f, angle)));
 			intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up * 12.5f;

@@ -87,10 +87,9 @@ public class TrackElementControl : MonoBehaviour
 		obstacleOrigPos.z += UnityEngine.Random.Range (-0.01f, 0.01f);
 		obstacleOrigRot = myObstacle.localRotation;
 		
-		int i;
-		i = 0;
+		int i = 0;
 		if (gameObject.name.IndexOf ("Rock") == -1 && gameObject.name.IndexOf ("Bus") == -1 && gameObject.name.IndexOf ("Car") == -1 && !gameObject.name.Contains ("Bridge") && !gameObject.name.Contains ("Checkpoint")) {
-			myObstacle.renderer.material = ((GameObject.Find ("Terrains") as GameObject)
+			myObstacle.renderer.material = (GameObject.Find ("Terrains")
 					.GetComponent (typeof(TerrainControl))
 				as TerrainControl)
 				.GetMaterial ();
@@ -102,7 +101,7 @@ public class TrackElementControl : MonoBehaviour
 				}
 			}
 		} else if (gameObject.name.Contains ("Bridge")) {
-			myObstacle.renderer.material = ((GameObject.Find ("Terrains") as GameObject)
+			myObstacle.renderer.material = (GameObject.Find ("Terrains")
 					.GetComponent (typeof(TerrainControl))
 				as TerrainControl)
 				.GetMaterial ();
@@ -113,24 +112,24 @@ public class TrackElementControl : MonoBehaviour
 		} else if (!isForeverDynamic) {
 			for (i = 1; i <= innerAnchor.childCount; i++) {
 				innerBase = innerAnchor.Find ((("Column" + i)));
-				innerBase.renderer.material.mainTexture = ((GameObject.Find ("Terrains") as GameObject)
+				innerBase.renderer.material.mainTexture = (GameObject.Find ("Terrains")
 						.GetComponent (typeof(TerrainControl))
 					as TerrainControl)
 					.GetMaterial ().mainTexture;
-				innerBase.Find ("Column").renderer.material.mainTexture = ((GameObject.Find ("Terrains") as GameObject)
+				innerBase.Find ("Column").renderer.material.mainTexture = (GameObject.Find ("Terrains")
 						.GetComponent (typeof(TerrainControl))
 					as TerrainControl)
 					.GetMaterial ().mainTexture;
 			}
 		}
 		if (myObstacle.Find ("SubObstacle") != null)
-			myObstacle.Find ("SubObstacle").renderer.material = ((GameObject.Find ("Terrains") as GameObject)
+			myObstacle.Find ("SubObstacle").renderer.material = (GameObject.Find ("Terrains")
 				.GetComponent (typeof(TerrainControl))
 			as TerrainControl)
 			.GetMaterial ();
 		if (!isForeverDynamic)
 			if (innerAnchor.renderer != null) {
-				innerAnchor.renderer.material = ((GameObject.Find ("Terrains") as GameObject)
+				innerAnchor.renderer.material = (GameObject.Find ("Terrains")
 						.GetComponent (typeof(TerrainControl))
 					as TerrainControl)
 					.GetMaterial ();
@@ -169,11 +168,9 @@ public class TrackElementControl : MonoBehaviour
 	public virtual IEnumerator Start ()
     {
 		yield return new WaitForSeconds (2f);
-		String[] strArr;
-		strArr = gameObject.name.Split ("*"[0]);
+		String[] strArr = gameObject.name.Split ("*"[0]);
 		if (isConnecting && (strArr.Length > 1)) {
-			Vector3 value;
-			value = new Vector3 (UnityBuiltins.parseFloat (strArr [1]), UnityBuiltins.parseFloat (strArr [2]), UnityBuiltins.parseFloat (strArr [3]));
+			Vector3 value = new Vector3 (UnityBuiltins.parseFloat (strArr [1]), UnityBuiltins.parseFloat (strArr [2]), UnityBuiltins.parseFloat (strArr [3]));
 			vectDist = myTransform.position - value;
 			builder.isDown = strArr [4] == "1";
 			ReleaseObject ();
@@ -347,8 +344,7 @@ public class TrackElementControl : MonoBehaviour
 	public virtual void ChangeBehavior ()
     {
 		isDynamic = !isDynamic;
-		Transform foundChild;
-		foundChild = null;
+		Transform foundChild = null;
 		if (innerAnchor.renderer != null)
 			innerAnchor.renderer.enabled = !isDynamic;
 		for (int i = 1; i <= innerAnchor.childCount; i++) {
@@ -385,10 +381,8 @@ public class TrackElementControl : MonoBehaviour
 	public virtual void LateUpdate ()
     {
 		if (GUIMouse.show) {
-			Ray ray;
-			ray = Camera.main.ScreenPointToRay (GUIMouse.pos);
-			RaycastHit hit;
-			hit = new RaycastHit ();
+			Ray ray = Camera.main.ScreenPointToRay (GUIMouse.pos);
+			RaycastHit hit = new RaycastHit ();
 			if (Physics.Raycast (ray, out hit, 10000) && (hit.transform == transform)) {
 				if (InputManager.GetButtonDown ("A", 1)) {
 					OnMouseDown ();
@@ -408,8 +402,7 @@ public class TrackElementControl : MonoBehaviour
 
 	public virtual void OnMouseDown ()
     {
-		Vector2 mousePos;
-		mousePos = Input.mousePosition;
+		Vector2 mousePos = Input.mousePosition;
 		if (GUISettingss.PS3)
 			mousePos = GUIMouse.pos;
 		if (GUISettingss.isCameraReady)
@@ -430,10 +423,8 @@ public class TrackElementControl : MonoBehaviour
 				GUISettingss.selectedObjects.Clear ();
 			GUISettingss.selectedObjects.Add (gameObject);
 		} else if (InputManager.GetButton ("B", 1)) {
-			int index;
-			index = 0;
-			bool found;
-			found = false;
+			int index = 0;
+			bool found = false;
 			if (GUISettingss.selectedObjects != null)
 			foreach (object selected in GUISettingss.selectedObjects) {
 				if ((selected as GameObject).name == gameObject.name) {
@@ -484,16 +475,13 @@ public class TrackElementControl : MonoBehaviour
 
 	public virtual void MoveObject ()
     {
-		Vector2 mousePos;
-		mousePos = Input.mousePosition;
+		Vector2 mousePos = Input.mousePosition;
 		if (GUISettingss.PS3)
 			mousePos = GUIMouse.pos;
 		if (isSelected) {
 			isMoving = true;
-			float distance;
-			distance = 0;
-			float returnY;
-			returnY = 0;
+			float slope = 0;
+			float angle = 0;
 			if (moving && (!mover))
 				pointVect = (Vector3)(new Vector2 ((float)movex,
 				movey) + new Vector2 ((float)anchx,
@@ -555,14 +543,14 @@ public class TrackElementControl : MonoBehaviour
 						}
 						if (!isConnecting) {
 							myTransform.parent = null;
-							distance = (
+							slope = (
 							(GUISettingss.currentTrackPoints [i + 1].y -
 							GUISettingss.currentTrackPoints [i - 1].y) / (
 							GUISettingss.currentTrackPoints [i + 1].x -
 							GUISettingss.currentTrackPoints [i - 1].x));
-							returnY = 57.29578f * Mathf.Atan (-distance);
+							angle = Mathf.Rad2Deg * Mathf.Atan (-slope);
 							Vector3 euler = myTransform.eulerAngles;
-							euler.z = -returnY;
+							euler.z = -angle;
 							myTransform.eulerAngles = euler;
 							canRotate = false;
 						}
@@ -572,24 +560,24 @@ public class TrackElementControl : MonoBehaviour
 					}
 
 				if (isConnecting) {
-						if (vectDist.magnitude > 0)
+					if (vectDist.magnitude > 0)
+						if (Physics.Raycast (
+							casters [0].position,
+							casters [0].right,
+							vectDist.magnitude,
+							layerMask)) {
 							if (Physics.Raycast (
-								casters [0].position,
-								casters [0].right,
-								vectDist.magnitude,
-								layerMask)) {
-								if (Physics.Raycast (
-										casters [1].position,
-										casters [1].right,
-										vectDist.magnitude,
-										layerMask)) {
-									if (!isFirstRelease)
-										myTransform.position = prevPos;
-									return;
-								}
-								builder.isDown = false;
-							} else
-								builder.isDown = true;
+									casters [1].position,
+									casters [1].right,
+									vectDist.magnitude,
+									layerMask)) {
+								if (!isFirstRelease)
+									myTransform.position = prevPos;
+								return;
+							}
+							builder.isDown = false;
+						} else
+							builder.isDown = true;
 					if (childGO) {
 						vectDist = myTransform.position - childGO.transform.position;
 						if (vectDist.magnitude < circleDistanceMin)
@@ -653,8 +641,7 @@ public class TrackElementControl : MonoBehaviour
 						nearestTransform = null;
 						for (int i = 0; i < nearColliders.Length; i++)
 							if (!firstChosen) {
-								TrackElementControl tc;
-								tc = (
+								TrackElementControl tc = (
 								nearColliders [i].GetComponent ("TrackElementControl") as
 								TrackElementControl
 								);
@@ -674,8 +661,7 @@ public class TrackElementControl : MonoBehaviour
 								nearestTransform = nearColliders [i].transform;
 					}
 					if (myTransform.parent == null) {
-						float remainder;
-						remainder = origRot.eulerAngles.z % 22.5f;
+						float remainder = origRot.eulerAngles.z % 22.5f;
 						if (remainder > 0) {
 							if (remainder < 11) {
 								Vector3 euler = origRot.eulerAngles;
@@ -698,8 +684,7 @@ public class TrackElementControl : MonoBehaviour
 							FixObjectIntoGrid (1);
 					if (!isForeverDynamic)
 						for (int i = 1; i <= innerAnchor.childCount; i++) {
-							Transform column;
-							column = innerAnchor.Find ((("Column" + i)));
+							Transform column = innerAnchor.Find ((("Column" + i)));
 							column.rotation = anchorRotations;
 						}
 				}
@@ -711,8 +696,7 @@ public class TrackElementControl : MonoBehaviour
 
 	public virtual void ReleaseObject ()
     {
-		Vector2 mousePos;
-		mousePos = Input.mousePosition;
+		Vector2 mousePos = Input.mousePosition;
 		if (GUISettingss.PS3)
 			mousePos = GUIMouse.pos;
 		if (isSelected) {
@@ -814,10 +798,8 @@ public class TrackElementControl : MonoBehaviour
 
 	public virtual void FixObjectIntoGrid (int scale)
     {
-		float remainderX;
-		remainderX = myTransform.localPosition.x % scale;
-		float remainderY;
-		remainderY = myTransform.localPosition.y % scale;
+		float remainderX = myTransform.localPosition.x % scale;
+		float remainderY = myTransform.localPosition.y % scale;
 		if (remainderX != 0)
 			if (Mathf.Abs (remainderX) < (scale * 0.5f)) {
 				Vector3 value = myTransform.localPosition;
@@ -850,6 +832,6 @@ public class TrackElementControl : MonoBehaviour
 
 	public virtual Vector3 RotateVector (Vector3 vect, float angle)
 	=>
-		new Vector3 (vect.x * Mathf.Cos (0.017453292f * angle) + vect.y * Mathf.Sin (0.017453292f * angle),
-		-vect.x * Mathf.Sin (0.017453292f * angle) + vect.y * Mathf.Cos (0.017453292f * angle), 0);
+		new Vector3 (vect.x * Mathf.Cos (Mathf.Deg2Rad * angle) + vect.y * Mathf.Sin (Mathf.Deg2Rad * angle),
+		-vect.x * Mathf.Sin (Mathf.Deg2Rad * angle) + vect.y * Mathf.Cos (Mathf.Deg2Rad * angle), 0);
 }
